@@ -1,0 +1,5 @@
+namespace Geometry
+{
+    public enum ELinksOrientation { Any, CCWise, CWise, Error};
+
+}
