@@ -305,7 +305,7 @@ namespace Easy3DDesigner
 				{
 					return EWRRResult.InvalidFileFormat;
 				}
-				if (Hint.HintType == EHintType.None) 
+				if (Hint.HintType == EBurnHintType.Unknown) 
 					break;
 				// we have a valid hint
 				CCustom2DContour	TopC = m_TopProfile.GetContourByID(iContInd);

@@ -4,7 +4,6 @@ using System.IO;
 using GalnoNix;
 using Geometry;
 using OpenGL;
-using UserInt;
 
 namespace Easy3DDesigner {
     public class CTraceInHint : CBurnHint {

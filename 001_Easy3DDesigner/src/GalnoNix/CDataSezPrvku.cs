@@ -107,31 +107,31 @@ namespace GalnoNix
         /// Vrati kopii segmentu 
         /// </summary>
         /// <returns>Kopie segmentu</returns>
-        public GalnoNix.Geometry.C2DSegment To2DSegment()
+        public Geometry.C2DSegment To2DSegment()
         {
             // The segment kind comes from wr[4], not typr, by exact comparison. 1e30 gives an
             // empty segment, 0 gives a line from (xr, yr) to (wr[0], wr[1]), and ±1 gives an arc
             // built from wr[0..3] with verzus true for +1 (wr[4] = −1 gives false). Any other
             // value yields a plain C2DSegment.
-            GalnoNix.Geometry.C2DSegment retVal = null;
+            Geometry.C2DSegment retVal = null;
 
             if (this.wr[4] == 1e30)
             {
-                retVal = new GalnoNix.Geometry.C2DEmptySegment();
+                retVal = new Geometry.C2DEmptySegment();
             }
             else if (this.wr[4] == 0) // úsečka
             {
-                retVal = new GalnoNix.Geometry.C2DLineSegment(this.xr, this.yr, this.wr[0], this.wr[1]);
+                retVal = new Geometry.C2DLineSegment(this.xr, this.yr, this.wr[0], this.wr[1]);
             }
             else if (this.wr[4] == 1 || this.wr[4] == -1) // kruh
             {
                 bool verzus = (this.wr[4] > 0);
-                retVal = new GalnoNix.Geometry.C2DCircArcSegment(this.xr, this.yr, this.wr[0], this.wr[1],
+                retVal = new Geometry.C2DCircArcSegment(this.xr, this.yr, this.wr[0], this.wr[1],
                 this.wr[2], this.wr[3], verzus);
             }
             else
             {
-                retVal = new GalnoNix.Geometry.C2DSegment();
+                retVal = new Geometry.C2DSegment();
             }
 
             return retVal;

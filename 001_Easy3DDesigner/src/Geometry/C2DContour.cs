@@ -85,7 +85,7 @@ namespace Geometry
                     Cont.m_Segs.Add(Seg);
                 if (Seg.m_eSegType==C2DSegment.SegmentType.CircArc)
                 {
-                    Geometry.C2DCircArcSegment ASeg=Seg as Geometry.C2DCircArcSegment;
+                    C2DCircArcSegment ASeg=Seg as C2DCircArcSegment;
                     if (ASeg.m_dMaxDelta==0)
                         ASeg.SetAllowedDelta(0.1);
                     else
@@ -218,8 +218,8 @@ namespace Geometry
                 eRes=D.Read(R);
                 if (eRes==EWRRResult.OK)
                 {
-                    Geometry.C2DSegment Seg=D.To2DSegment();
-                    if (Seg.m_eSegType!=Geometry.C2DSegment.SegmentType.Empty && Seg.m_eSegType!=Geometry.C2DSegment.SegmentType.Unknown) //konci primitiva
+                    C2DSegment Seg=D.To2DSegment();
+                    if (Seg.m_eSegType!=C2DSegment.SegmentType.Empty && Seg.m_eSegType!=C2DSegment.SegmentType.Unknown) //konci primitiva
                         m_Segs.Add(Seg);
                     else
                         break;
@@ -237,7 +237,7 @@ namespace Geometry
             {
                 Seg.ToDataSezPrvku().Write(W);
             }
-            Geometry.C2DSegment S=new Geometry.C2DEmptySegment();
+            C2DSegment S=new C2DEmptySegment();
             S.ToDataSezPrvku().Write(W);
             return EWRRResult.OK;
         }

@@ -194,7 +194,7 @@ namespace Geometry
             double dParam=GetTParamForPoint(Pt);
             if (dParam<=0) return m_Start.Distance(Pt);
             if (dParam>=1) return m_End.Distance(Pt);
-            Geometry.C2DPoint Ofs=GetPointForTParam(dParam);
+            C2DPoint Ofs=GetPointForTParam(dParam);
             return Pt.Distance(Ofs);
        }
 

@@ -45,7 +45,7 @@ namespace OpenGL
         /// strip or fan. An outline of n segments feeds n vertices, one start point per segment,
         /// because each segment's end is the next one's start.
         /// </summary>
-        public OpenGLSurfaces TesselatePolygon(C2DProfile P)
+        public unsafe OpenGLSurfaces TesselatePolygon(C2DProfile P)
         {
             int                 iOrient;
 

@@ -1,5 +1,0 @@
-namespace Geometry
-{
-    public enum ELinksOrientation { Any, CCWise, CWise, Error};
-
-}
