@@ -57,15 +57,14 @@ namespace OBNELIO.Tests
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     if (f.GetType().Name.Contains("MessageBox"))
                     {
-                        messages.Add(string.Join(" ", AllControls(f).Select(c => c.Text)));
+                        messages.Add(string.Join(" ", f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(f))));
                         f.Close();
                     }
             };
             timer.Start();
             try { action(); } finally { timer.Stop(); timer.Dispose(); }
         }
-
-        static IEnumerable<Control> AllControls(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
 
         static T Field<T>(Form1 f, string name) =>
             (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
