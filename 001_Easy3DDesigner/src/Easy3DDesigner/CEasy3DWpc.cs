@@ -126,7 +126,7 @@ namespace Easy3DDesigner
 			}
             if (result == EWRRResult.OK)
                 m_sSourceFile = sFName;
-            return EWRRResult.OK;   // etoltes OK
+            return result;   // etoltes OK
         }
 
         public EWRRResult Save(String sFName)
@@ -170,7 +170,7 @@ namespace Easy3DDesigner
             }
             if (result == EWRRResult.OK)
                m_sSourceFile = sFName;
-            return EWRRResult.OK;   // etoltes OK
+            return result;   // etoltes OK
         }
 
 		// NEW TIPE WPC PARAMETERS

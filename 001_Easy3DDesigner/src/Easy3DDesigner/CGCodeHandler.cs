@@ -6,6 +6,8 @@ namespace Easy3DDesigner
     public class CGCodeHandler
     {
         public CEasy3DWpc   m_Wpc;
+        // raised after each rebuild of the program
+        public event EventHandler Generated;
 
         public CGCodeHandler()
         {
@@ -19,6 +21,7 @@ namespace Easy3DDesigner
 
         public void GenGCode()
         {
+            Generated?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -6,8 +6,13 @@
  */
 using System;
 using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
+using GalnoNix;
+using Geometry;
 using OpenGL;
 
 namespace Easy3DDesigner
@@ -22,6 +27,11 @@ namespace Easy3DDesigner
         public  TextBox             m_OutputBox;
         private BarStaticItem       m_siStatus;
         private ToolStripStatusLabel m_StatusLab;
+        private TextBox             m_ThickBox, m_PrecBox;
+        public  bool                m_bModified;
+        private bool                m_bRebuilding;
+        // MsgWin shows its generic error page for a message type it does not list
+        private const MsgWin.EMsgType eError = (MsgWin.EMsgType)(-1);
 
         public MainForm()
         {
@@ -61,8 +71,37 @@ namespace Easy3DDesigner
             Status.Items.Add(m_StatusLab);
             m_siStatus.CaptionChanged += (s, e) => m_StatusLab.Text = m_siStatus.Caption;
 
+            MenuStrip Menu = new MenuStrip();
+            ToolStripMenuItem File = new ToolStripMenuItem("&File");
+            File.DropDownItems.Add("&New", null, (s, e) => NewWpc());
+            File.DropDownItems.Add("&Open...", null, (s, e) => OpenWpc());
+            File.DropDownItems.Add("&Save", null, (s, e) => SaveWpc(false));
+            File.DropDownItems.Add("Save &as...", null, (s, e) => SaveWpc(true));
+            File.DropDownItems.Add(new ToolStripSeparator());
+            File.DropDownItems.Add("&Import profile...", null, (s, e) => ImportProfileFile());
+            File.DropDownItems.Add(new ToolStripSeparator());
+            File.DropDownItems.Add("E&xit", null, (s, e) => Close());
+            Menu.Items.Add(File);
+            m_ThickBox = new TextBox { Width = 70 };
+            m_PrecBox = new TextBox { Width = 70 };
+            FlowLayoutPanel Tools = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = false };
+            Tools.Controls.Add(new Label { Text = "Thickness:", AutoSize = true, Anchor = AnchorStyles.Left });
+            Tools.Controls.Add(m_ThickBox);
+            Tools.Controls.Add(new Label { Text = "Precision:", AutoSize = true, Anchor = AnchorStyles.Left });
+            Tools.Controls.Add(m_PrecBox);
+            foreach (TextBox Box in new[] { m_ThickBox, m_PrecBox })
+            {
+                Box.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) NumberEntered((TextBox)s); };
+                Box.Leave += (s, e) => NumberEntered((TextBox)s);
+            }
+            m_Wpc.m_GCodeHnd.Generated += (s, e) => { if (!m_bRebuilding) m_bModified = true; };
+
             Controls.Add(Main);
+            Controls.Add(Tools);
+            Controls.Add(Menu);
             Controls.Add(Status);
+            MainMenuStrip = Menu;
+            ShowWpcState();
 
             // the saved window placement
             StartPosition   = FormStartPosition.Manual;
@@ -75,6 +114,7 @@ namespace Easy3DDesigner
                 Left.SplitterDistance   = Left.Height * 382 / 797;
                 Right.SplitterDistance  = Right.Height * 466 / 797;
                 Bottom.SplitterDistance = Bottom.Width * 383 / 585;
+                ShowWpcState();
             };
 
             Application.AddMessageFilter(new MouseWheelMsgFilter());
@@ -87,6 +127,177 @@ namespace Easy3DDesigner
             Pan.Controls.Add(Content);
             Pan.Controls.Add(new Label { Text = sCaption, Dock = DockStyle.Top, Height = 18, BackColor = SystemColors.ActiveCaption, ForeColor = SystemColors.ActiveCaptionText });
             return Pan;
+        }
+
+        /// <summary>
+        /// Asks before unsaved changes are thrown away; true when there are none, or the user agrees.
+        /// </summary>
+        bool CanDiscardChanges()
+        {
+            return !m_bModified || MsgWin.ShowMessage(this, MsgWin.EMsgType.eDiscardChangesWarning) == DialogResult.Yes;
+        }
+
+        void ShowWpcState()
+        {
+            Text = "Easy3D Designer" + (string.IsNullOrEmpty(m_Wpc.m_sSourceFile) ? "" : " - " + m_Wpc.m_sSourceFile);
+            m_ThickBox.Text = m_Wpc.m_dThick.ToString(CultureInfo.CurrentCulture);
+            m_PrecBox.Text = m_Wpc.m_dMaxDelta.ToString(CultureInfo.CurrentCulture);
+
+        }
+
+        /// <summary>
+        /// Rebuilds what is derived from the profiles and links (approximation, surfaces, unwrap,
+        /// machine program) and redraws; not an edit of its own.
+        /// </summary>
+        public void Rebuild()
+        {
+            m_bRebuilding = true;
+            m_Wpc.UpdateMatchingPoints();
+            m_Wpc.Approximate();
+            m_Wpc.Tesselate(EC);
+            m_Wpc.GenUnwrap();
+            m_Wpc.GenGCode();
+            m_bRebuilding = false;
+            m_Wpc.Invalidate();
+        }
+
+        void ZoomAll()
+        {
+            m_Wpc.m_TopHnd.ZoomToFit();
+            m_Wpc.m_BotHnd.ZoomToFit();
+            m_Wpc.m_UnwrapHnd.ZoomToFit();
+            m_Wpc.m_PerspHnd.ResetView();
+            ReInitViews();
+        }
+
+        /// <summary>
+        /// The views set up their projection when OpenGL is initialized, so a new zoom or camera
+        /// shows after this.
+        /// </summary>
+        void ReInitViews()
+        {
+            foreach (OpenGLControl Ctrl in new[] { m_TopCtrl, m_BotCtrl, m_PerspCtrl, m_UnwrapCtrl })
+                Ctrl.ReInitializeOpenGL();
+        }
+
+        void NewWpc()
+        {
+            if (!CanDiscardChanges())
+                return;
+            m_Wpc.Clear();
+            Rebuild();
+            ZoomAll();
+            m_bModified = false;
+            ShowWpcState();
+        }
+
+        void OpenWpc()
+        {
+            if (!CanDiscardChanges())
+                return;
+            OpenFileDialog Dlg = new OpenFileDialog { Filter = "Workpiece (*.w3)|*.w3|All files (*.*)|*.*" };
+            if (MsgWin.ShowOwnedDialog(Dlg, this) != DialogResult.OK)
+                return;
+            EWRRResult eRes = m_Wpc.Load(Dlg.FileName);
+            if (eRes != EWRRResult.OK)
+            {
+                m_Wpc.Clear();
+                MsgWin.ShowMessageWithDetail(this, eError, "Opening " + Dlg.FileName + " failed: " + eRes);
+            }
+            Rebuild();
+            m_Wpc.m_UnwrapHnd.ZoomToFit();
+            ReInitViews();
+            m_bModified = false;
+            ShowWpcState();
+        }
+
+        void SaveWpc(bool bAskName)
+        {
+            string sFile = m_Wpc.m_sSourceFile;
+            if (bAskName || string.IsNullOrEmpty(sFile))
+            {
+                SaveFileDialog Dlg = new SaveFileDialog { Filter = "Workpiece (*.w3)|*.w3|All files (*.*)|*.*", DefaultExt = "w3", FileName = sFile };
+                if (MsgWin.ShowOwnedDialog(Dlg, this) != DialogResult.OK)
+                    return;
+                sFile = Dlg.FileName;
+            }
+            EWRRResult eRes = m_Wpc.Save(sFile);
+            if (eRes != EWRRResult.OK)
+                MsgWin.ShowMessageWithDetail(this, eError, "Saving " + sFile + " failed: " + eRes);
+            else
+                m_bModified = false;
+            ShowWpcState();
+        }
+
+        void ImportProfileFile()
+        {
+            OpenFileDialog Dlg = new OpenFileDialog { Filter = "All files (*.*)|*.*" };
+            if (MsgWin.ShowOwnedDialog(Dlg, this) != DialogResult.OK)
+                return;
+            ImportProfile(File.ReadAllBytes(Dlg.FileName));
+        }
+
+        /// <summary>
+        /// Reads a GalnoNix contour stream into the layer the user picks, replacing what it holds
+        /// only when the user agrees; the links and the burn order go with the old profile.
+        /// </summary>
+        public void ImportProfile(byte[] Data)
+        {
+            ImportProfileDlg Dlg = new ImportProfileDlg();
+            Dlg.PresetLayer(m_Wpc.m_TopProfile.IsEmpty(), m_Wpc.m_BotProfile.IsEmpty());
+            if (MsgWin.ShowOwnedDialog(Dlg, this) != DialogResult.OK)
+                return;
+            CCustom2DProfile P = Dlg.SelectedLayer == 2 ? m_Wpc.m_BotProfile : m_Wpc.m_TopProfile;
+            if (!P.IsEmpty() && (MsgWin.ShowMessage(this, MsgWin.EMsgType.eLayerContainsData) != DialogResult.Yes || !CanDiscardChanges()))
+                return;
+            EWRRResult eRes;
+            using (BinaryReader R = new BinaryReader(new MemoryStream(Data), Encoding.ASCII))
+                eRes = P.LoadV1_00(R);
+            if (eRes != EWRRResult.OK && eRes != EWRRResult.EOF)
+            {
+                P.Clear();
+                MsgWin.ShowMessageWithDetail(this, eError, "The profile could not be read: " + eRes);
+            }
+            P.OrientContours();
+            P.GenSystemMatchPts();
+            P.SetMatchPtLayer();
+            m_Wpc.ClearAllLinks();
+            m_Wpc.m_BurnOrder.Clear();
+            Rebuild();
+            ZoomAll();
+            m_bModified = true;
+        }
+
+        /// <summary>
+        /// Applies the thickness or precision typed in; text that is not a number is refused and
+        /// the old value shown again.
+        /// </summary>
+        void NumberEntered(TextBox Box)
+        {
+            double dVal;
+            if (double.TryParse(Box.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out dVal))
+            {
+                if (Box == m_ThickBox && dVal != m_Wpc.m_dThick)
+                {
+                    m_Wpc.m_dThick = dVal;
+                    Rebuild();
+                    m_bModified = true;
+                }
+                else if (Box == m_PrecBox && dVal != m_Wpc.m_dMaxDelta)
+                {
+                    m_Wpc.SetPrecision(dVal);
+                    Rebuild();
+                    m_bModified = true;
+                }
+            }
+            ShowWpcState();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (!CanDiscardChanges())
+                e.Cancel = true;
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

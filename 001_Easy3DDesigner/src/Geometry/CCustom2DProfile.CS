@@ -159,6 +159,7 @@ namespace Geometry {
             Outline.GenSystemMatchPts();
             for (int I = 0; I < m_Holes.Count; I++) {
                 Holes(I).GenSystemMatchPts();
+                foreach (CMatchPoint MPt in Holes(I).m_MatchPts) MPt.m_iContourInd = I;
             }
         }
 
