@@ -83,7 +83,7 @@ namespace Easy3DDesigner
 
     public void ZoomToFit()
     {
-      System.Windows.Rect Bounds = m_Wpc.GetBoundRect();
+      System.Windows.Rect Bounds = m_Wpc.m_Shell.GetBoundRect();
       if (!Bounds.IsEmpty)
       {
         m_ptViewCenter.Assign(Bounds.Left + Bounds.Width  / 2, 

@@ -28,6 +28,7 @@ namespace Easy3DDesigner
         private BarStaticItem       m_siStatus;
         private ToolStripStatusLabel m_StatusLab;
         private TextBox             m_ThickBox, m_PrecBox;
+        private ToolStripMenuItem   m_ModeMenu;
         public  bool                m_bModified;
         private bool                m_bRebuilding;
         // MsgWin shows its generic error page for a message type it does not list
@@ -82,6 +83,35 @@ namespace Easy3DDesigner
             File.DropDownItems.Add(new ToolStripSeparator());
             File.DropDownItems.Add("E&xit", null, (s, e) => Close());
             Menu.Items.Add(File);
+            ToolStripMenuItem Mode = new ToolStripMenuItem("&Mode");
+            foreach (EWorkMode eMode in new[] { EWorkMode.Pointer, EWorkMode.Move, EWorkMode.Rotate, EWorkMode.AddMatchPt, EWorkMode.DeleteMatchPt, EWorkMode.AddLink, EWorkMode.DeleteLink })
+            {
+                EWorkMode eM = eMode;
+                Mode.DropDownItems.Add(new ToolStripMenuItem(eMode.ToString(), null, (s, e) => SetWorkMode(eM)) { Tag = eMode, Checked = eMode == EC.eMode });
+            }
+            Menu.Items.Add(Mode);
+            m_ModeMenu = Mode;
+            ToolStripMenuItem View = new ToolStripMenuItem("&View");
+            View.DropDownItems.Add("&Zoom to fit", null, (s, e) => { m_Wpc.m_TopHnd.ZoomToFit(); m_Wpc.m_BotHnd.ZoomToFit(); m_Wpc.m_UnwrapHnd.ZoomToFit(); ReInitViews(); });
+            View.DropDownItems.Add("&Reset perspective view", null, (s, e) => { m_Wpc.m_PerspHnd.ResetView(); m_PerspCtrl.ReInitializeOpenGL(); });
+            View.DropDownItems.Add(new ToolStripSeparator());
+            View.DropDownItems.Add(new ToolStripMenuItem("Show &match points", null, (s, e) => { EC.bShowMatchPts = ((ToolStripMenuItem)s).Checked; m_Wpc.Invalidate(); }) { CheckOnClick = true, Checked = EC.bShowMatchPts });
+            View.DropDownItems.Add(new ToolStripMenuItem("Show &links", null, (s, e) => { EC.bShowLinks = ((ToolStripMenuItem)s).Checked; m_Wpc.Invalidate(); }) { CheckOnClick = true, Checked = EC.bShowLinks });
+            View.DropDownItems.Add(new ToolStripSeparator());
+            string[] WrapModes = { "Wrap: &none", "Wrap: &solid", "Wrap: &wire" };
+            for (int i = 0; i < WrapModes.Length; i++)
+            {
+                int iMode = i;
+                View.DropDownItems.Add(new ToolStripMenuItem(WrapModes[i], null, (s, e) =>
+                {
+                    EC.iWrapDispMode = iMode;
+                    foreach (ToolStripItem It in View.DropDownItems)
+                        if (It is ToolStripMenuItem MI && MI.Tag is int)
+                            MI.Checked = (int)MI.Tag == iMode;
+                    m_Wpc.Invalidate();
+                }) { Tag = i, Checked = i == EC.iWrapDispMode });
+            }
+            Menu.Items.Add(View);
             m_ThickBox = new TextBox { Width = 70 };
             m_PrecBox = new TextBox { Width = 70 };
             FlowLayoutPanel Tools = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = false };
@@ -152,6 +182,7 @@ namespace Easy3DDesigner
         public void Rebuild()
         {
             m_bRebuilding = true;
+            m_Wpc.SetPrecision(m_Wpc.m_dMaxDelta);     // contours read since take the workpiece's precision
             m_Wpc.UpdateMatchingPoints();
             m_Wpc.Approximate();
             m_Wpc.Tesselate(EC);
@@ -291,6 +322,28 @@ namespace Easy3DDesigner
                 }
             }
             ShowWpcState();
+        }
+
+        /// <summary>
+        /// Switches the editor tool: the edit context's mode (read on mouse up) and every
+        /// handler's own mode (read on mouse down, move and drawing), dropping what is open.
+        /// </summary>
+        public void SetWorkMode(EWorkMode eMode)
+        {
+            EC.eMode = eMode;
+            m_Wpc.m_TopHnd.SetWorkMode(eMode);
+            m_Wpc.m_BotHnd.SetWorkMode(eMode);
+            m_Wpc.m_PerspHnd.SetWorkMode(eMode);
+            m_Wpc.m_UnwrapHnd.SetWorkMode(eMode);
+            m_Wpc.m_TopHnd.CancelOpenOp();
+            m_Wpc.m_BotHnd.CancelOpenOp();
+            m_Wpc.m_PerspHnd.CancelOpenOp();
+            m_Wpc.ClearLinkEdit();
+            m_Wpc.UpdateMatchPtFlags();
+            m_Wpc.Invalidate();
+            foreach (ToolStripItem It in m_ModeMenu.DropDownItems)
+                if (It is ToolStripMenuItem MI)
+                    MI.Checked = (EWorkMode)MI.Tag == eMode;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
