@@ -84,7 +84,8 @@ namespace Easy3DDesigner
             File.DropDownItems.Add("E&xit", null, (s, e) => Close());
             Menu.Items.Add(File);
             ToolStripMenuItem Mode = new ToolStripMenuItem("&Mode");
-            foreach (EWorkMode eMode in new[] { EWorkMode.Pointer, EWorkMode.Move, EWorkMode.Rotate, EWorkMode.AddMatchPt, EWorkMode.DeleteMatchPt, EWorkMode.AddLink, EWorkMode.DeleteLink })
+            foreach (EWorkMode eMode in new[] { EWorkMode.Pointer, EWorkMode.Move, EWorkMode.Rotate, EWorkMode.AddMatchPt, EWorkMode.DeleteMatchPt, EWorkMode.AddLink, EWorkMode.DeleteLink,
+                                                 EWorkMode.AddBurnOffHint, EWorkMode.AddStartHint, EWorkMode.AddEndHint, EWorkMode.AddRunHint, EWorkMode.EditHint, EWorkMode.DeleteHint })
             {
                 EWorkMode eM = eMode;
                 Mode.DropDownItems.Add(new ToolStripMenuItem(eMode.ToString(), null, (s, e) => SetWorkMode(eM)) { Tag = eMode, Checked = eMode == EC.eMode });
@@ -94,6 +95,12 @@ namespace Easy3DDesigner
             ToolStripMenuItem View = new ToolStripMenuItem("&View");
             View.DropDownItems.Add("&Zoom to fit", null, (s, e) => { m_Wpc.m_TopHnd.ZoomToFit(); m_Wpc.m_BotHnd.ZoomToFit(); m_Wpc.m_UnwrapHnd.ZoomToFit(); ReInitViews(); });
             View.DropDownItems.Add("&Reset perspective view", null, (s, e) => { m_Wpc.m_PerspHnd.ResetView(); m_PerspCtrl.ReInitializeOpenGL(); });
+            View.DropDownItems.Add("&Burn order...", null, (s, e) =>
+            {
+                if (m_BurnOrderWin == null)
+                    m_BurnOrderWin = new BurnOrderForm(this, EC, m_Wpc);
+                m_BurnOrderWin.Show();
+            });
             View.DropDownItems.Add(new ToolStripSeparator());
             View.DropDownItems.Add(new ToolStripMenuItem("Show &match points", null, (s, e) => { EC.bShowMatchPts = ((ToolStripMenuItem)s).Checked; m_Wpc.Invalidate(); }) { CheckOnClick = true, Checked = EC.bShowMatchPts });
             View.DropDownItems.Add(new ToolStripMenuItem("Show &links", null, (s, e) => { EC.bShowLinks = ((ToolStripMenuItem)s).Checked; m_Wpc.Invalidate(); }) { CheckOnClick = true, Checked = EC.bShowLinks });
@@ -124,7 +131,12 @@ namespace Easy3DDesigner
                 Box.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) NumberEntered((TextBox)s); };
                 Box.Leave += (s, e) => NumberEntered((TextBox)s);
             }
-            m_Wpc.m_GCodeHnd.Generated += (s, e) => { if (!m_bRebuilding) m_bModified = true; };
+            m_Wpc.m_GCodeHnd.Generated += (s, e) =>
+            {
+                m_OutputBox.Text = m_Wpc.m_GCodeHnd.m_sGCode;
+                if (!m_bRebuilding)
+                    m_bModified = true;
+            };
 
             Controls.Add(Main);
             Controls.Add(Tools);
