@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using GalnoNix;
 using Geometry;
+using IPCommNETSlave;
 using OpenGL;
 
 namespace Easy3DDesigner
@@ -29,6 +30,11 @@ namespace Easy3DDesigner
         private ToolStripStatusLabel m_StatusLab;
         private TextBox             m_ThickBox, m_PrecBox;
         private ToolStripMenuItem   m_ModeMenu;
+        // the channel to the host CNC program; the host creates it with the same name base and ring size
+        private const string        IPC_NAME_BASE = "Easy3DDesigner";
+        private const uint          IPC_BUF_SIZE = 1048576;
+        private CSharedMemoryCommunicator m_Host;
+        private Timer               m_HostTimer;
         public  bool                m_bModified;
         private bool                m_bRebuilding;
         // MsgWin shows its generic error page for a message type it does not list
@@ -80,6 +86,8 @@ namespace Easy3DDesigner
             File.DropDownItems.Add("Save &as...", null, (s, e) => SaveWpc(true));
             File.DropDownItems.Add(new ToolStripSeparator());
             File.DropDownItems.Add("&Import profile...", null, (s, e) => ImportProfileFile());
+            File.DropDownItems.Add(new ToolStripSeparator());
+            ToolStripItem SendItem = File.DropDownItems.Add("Send to &host", null, (s, e) => SendToHost());
             File.DropDownItems.Add(new ToolStripSeparator());
             File.DropDownItems.Add("E&xit", null, (s, e) => Close());
             Menu.Items.Add(File);
@@ -160,6 +168,75 @@ namespace Easy3DDesigner
             };
 
             Application.AddMessageFilter(new MouseWheelMsgFilter());
+
+            try
+            {
+                m_Host = new CSharedMemoryCommunicator(IPC_NAME_BASE, IPC_BUF_SIZE);
+            }
+            catch (Exception)
+            {
+                m_Host = null;      // no host: the designer runs on its own
+            }
+            SendItem.Enabled = m_Host != null;
+            if (m_Host != null)
+            {
+                m_HostTimer = new Timer { Interval = 100 };
+                m_HostTimer.Tick += (s, e) => TakeHostMessages();
+                m_HostTimer.Start();
+            }
+        }
+
+        /// <summary>
+        /// Handles what the host sent, but not while a modal dialog is open.
+        /// </summary>
+        void TakeHostMessages()
+        {
+            if (MsgWin.ms_bInModalMode)
+                return;
+            m_HostTimer.Stop();
+            byte ucID;
+            uint dwLen;
+            byte[] aMsg;
+            while (!MsgWin.ms_bInModalMode && m_Host.PeekMsg(out ucID, out dwLen, out aMsg) == ESMCResult.OK)
+            {
+                switch (ucID)
+                {
+                    case CSharedMemoryCommunicator.IPCC_ACTIVATE:
+                        if (WindowState == FormWindowState.Minimized)
+                            WindowState = FormWindowState.Normal;
+                        Activate();
+                        BringToFront();
+                        break;
+                    case CSharedMemoryCommunicator.IPCC_PROFILE_DATA:
+                        ImportProfile(aMsg);
+                        break;
+                }
+            }
+            m_HostTimer.Start();
+        }
+
+        /// <summary>
+        /// Sends the rays of a finished design and its unwrap to the host.
+        /// </summary>
+        void SendToHost()
+        {
+            if (!m_Wpc.AreAllContoursLinked() || !m_Wpc.CheckBurnSections())
+            {
+                MsgWin.ShowMessage(this, MsgWin.EMsgType.e3DWpcNotDesigned);
+                return;
+            }
+            MemoryStream Rays = new MemoryStream(), Unwrap = new MemoryStream();
+            if (m_Wpc.SaveRays(new BinaryWriter(Rays, Encoding.ASCII)) != EWRRResult.OK)
+            {
+                MsgWin.ShowMessage(this, MsgWin.EMsgType.e3DWpcNotDesigned);
+                return;
+            }
+            m_Wpc.m_Shell.Save(new BinaryWriter(Unwrap, Encoding.ASCII));
+            ESMCResult eRes = m_Host.SendMsg(CSharedMemoryCommunicator.IPCC_3DWPC_RAYS, (uint)Rays.Length, Rays.ToArray());
+            if (eRes == ESMCResult.OK)
+                eRes = m_Host.SendMsg(CSharedMemoryCommunicator.IPCC_UNWRAP_DATA, (uint)Unwrap.Length, Unwrap.ToArray());
+            if (eRes != ESMCResult.OK)
+                MsgWin.ShowMessageWithDetail(this, eError, "Sending to the host failed: " + eRes);
         }
 
         static Control Captioned(string sCaption, Control Content)
