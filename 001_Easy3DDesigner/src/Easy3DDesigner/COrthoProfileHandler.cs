@@ -852,6 +852,8 @@ namespace Easy3DDesigner
 			m_EC.Selector.Clear();
 			m_EC.eAddHintState = EAddHintState.None;
 			m_EC.eLinkEditState = ELinkEditState.NoPtSelected;
+			m_P.m_Parent.ClearLinkEdit();
+			m_P.m_Parent.UpdateMatchPtFlags();
 			if (m_EC.SelBurnHint != null)
 			{
 				m_EC.SelBurnHint.m_iSelItem = -1;

@@ -330,6 +330,8 @@ namespace Easy3DDesigner
             m_EC.eAddHintState = EAddHintState.None;
 
             m_EC.eLinkEditState = ELinkEditState.NoPtSelected;
+            m_Wpc.ClearLinkEdit();
+            m_Wpc.UpdateMatchPtFlags();
 
             m_Wpc.Invalidate();
             m_EC.siStatus.Caption = "";

@@ -53,6 +53,9 @@ namespace Easy3DDesigner
             m_PerspCtrl     = new OpenGLControl();
             m_UnwrapCtrl    = new OpenGLControl();
             m_OutputBox     = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Font = new Font(FontFamily.GenericMonospace, 8.25f) };
+            // a click gives the view the keyboard, so Esc reaches its handler
+            foreach (OpenGLControl Ctrl in new[] { m_TopCtrl, m_BotCtrl, m_PerspCtrl, m_UnwrapCtrl })
+                Ctrl.MouseDown += (s, e) => ((Control)s).Focus();
             m_Wpc.m_TopHnd.SetControl(m_TopCtrl, EC, m_Snapper);
             m_Wpc.m_BotHnd.SetControl(m_BotCtrl, EC, m_Snapper);
             m_Wpc.m_PerspHnd.SetControl(m_PerspCtrl, EC, m_Snapper);
