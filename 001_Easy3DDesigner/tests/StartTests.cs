@@ -62,6 +62,7 @@ public class StartTests
         {
             F.Location = new Point(40, 30);
             F.Size = new Size(900, 700);
+            Application.DoEvents();
             F.Close();
             T.Call(Settings, "Reload");   // what Save wrote, as the next start reads it
             Assert.Equal(new Size(900, 700), SizeP.GetValue(Settings));
