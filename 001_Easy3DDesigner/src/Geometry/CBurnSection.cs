@@ -355,6 +355,8 @@ namespace Geometry
                 iCurLinkInd = 0;
             iLastLinkInd = TopContourOfStart.m_MPtLinks.IndexOf(m_EndLink);
             iOutlineAdjust = -TopContourOfStart.m_MPtLinks[TopContourOfStart.m_MPtLinks.IndexOf(m_StartLink)].m_iTopApproxInd;
+            if (iCurLinkInd == 0)   // the start link is the last one: the run goes round the contour's start
+                iOutlineAdjust += TopContourOfStart.m_Approx.Count;
 
             while (iCurLinkInd != iLastLinkInd)
             {
