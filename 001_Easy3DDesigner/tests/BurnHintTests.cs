@@ -280,4 +280,19 @@ public class BurnHintTests
             File.Delete(sFile);
         }
     }
+
+    [Fact]
+    public void HintModesOnAPointOfAnUnlinkedContour_OfferNothingAndDoNotThrow()
+    {
+        MainForm F = T.Start();
+        try
+        {
+            CEasy3DWpc W = Square(F);
+            CMatchPoint MPt = W.m_TopProfile.Outline.m_MatchPts[0];
+            W.SetBurnHintFlags(MPt, EEditFlags.Hovered);       // hovering in EditHint / DeleteHint
+            Assert.Equal(0, W.GenRunHintSelectionList(MPt, new CSelector()));
+            Assert.Equal(0, W.GenRunHintSelectionList(W.m_BotProfile.Outline.m_MatchPts[0], new CSelector()));
+        }
+        finally { T.Quit(F); }
+    }
 }

@@ -863,7 +863,7 @@ namespace Easy3DDesigner
 		{
 			CCustom2DProfile	Profile = MPt.m_iProfID == 0 ? m_TopProfile : m_BotProfile;
 			CCustom2DContour	Cont	= Profile.GetContourByID(MPt.m_iContourInd);
-			if (Cont == null)
+			if (Cont == null || Cont.m_MPtLinks == null)
 				return;
 			if (MPt.m_iProfID == 0)
 				foreach (CMPtLink L in Cont.m_MPtLinks)
@@ -1040,6 +1040,8 @@ namespace Easy3DDesigner
 			if (MPt.m_iProfID == 0)
 			{
 				C = m_TopProfile.GetContourByID(MPt.m_iContourInd);
+				if (C.m_MPtLinks == null)
+					return 0;
 				foreach (CMPtLink L in C.m_MPtLinks)
 				{
 					if (L.m_TopPt == MPt)
@@ -1067,6 +1069,8 @@ namespace Easy3DDesigner
 			if (MPt.m_iProfID == 1)
 			{
 				C = m_BotProfile.GetContourByID(MPt.m_iContourInd);
+				if (C.m_MPtLinks == null)
+					return 0;
 				foreach (CMPtLink L in C.m_MPtLinks)
 				{
 					if (L.m_BotPt == MPt)
