@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GalnoNix;
 
 namespace Geometry {
     public class C3DPoint {
@@ -16,17 +15,11 @@ namespace Geometry {
             get {
                 return (float)dX;
             }
-            set {
-                dX = value;
-            }
         }
 
         public float fY {
             get {
                 return (float)dY;
-            }
-            set {
-                dY = value;
             }
         }
 
@@ -34,26 +27,11 @@ namespace Geometry {
             get {
                 return (float)dZ;
             }
-            set {
-                dZ = value;
-            }
-        }
-
-        public bool IsZero() {
-            return (dX > -0.00001 && dX < 0.00001)
-                && (dY > -0.00001 && dY < 0.00001)
-                && (dZ > -0.00001 && dZ < 0.00001);
         }
 
         public double Norm {
             get {
                 return Math.Sqrt(dX * dX + dY * dY + dZ * dZ);
-            }
-        }
-
-        public double Norm2 {
-            get {
-                return dX * dX + dY * dY + dZ * dZ;
             }
         }
 
@@ -69,12 +47,6 @@ namespace Geometry {
         #endregion
 
         #region Construction, destruction
-        public C3DPoint() {
-            dX = 0.0;
-            dY = 0.0;
-            dZ = 0.0;
-        }
-
         public C3DPoint(double dX_, double dY_, double dZ_) {
             dX = dX_;
             dY = dY_;
@@ -87,9 +59,6 @@ namespace Geometry {
             dZ = SrcPt.dZ;
         }
 
-        public C3DPoint(BinaryReader R) {
-            Load(R);
-        }
         #endregion
 
         #region Operations
@@ -105,10 +74,6 @@ namespace Geometry {
             dZ = dZ_;
         }
 
-        public C3DPoint Duplicate() {
-            return new C3DPoint(this);
-        }
-
         public void Load(BinaryReader R) {
             dX = R.ReadDouble();
             dY = R.ReadDouble();
@@ -119,54 +84,6 @@ namespace Geometry {
             W.Write(dX);
             W.Write(dY);
             W.Write(dZ);
-        }
-
-        public static C3DPoint operator +(C3DPoint P1, C3DPoint P2) {
-            return new C3DPoint(P1.dX + P2.dX, P1.dY + P2.dY, P1.dZ + P2.dZ);
-        }
-
-        public static C3DPoint operator -(C3DPoint P1, C3DPoint P2) {
-            return new C3DPoint(P1.dX - P2.dX, P1.dY - P2.dY, P1.dZ - P2.dZ);
-        }
-
-        public static C3DPoint operator -(C3DPoint P) {
-            return new C3DPoint(-P.dX, -P.dY, -P.dZ);
-        }
-
-        public static C3DPoint operator *(double dK, C3DPoint P) {
-            return new C3DPoint(dK * P.dX, dK * P.dY, dK * P.dZ);
-        }
-
-        public void Offset(C3DPoint ptOfs) {
-            dX += ptOfs.dX;
-            dY += ptOfs.dY;
-            dZ += ptOfs.dZ;
-        }
-
-        public void Offset(double dXOfs, double dYOfs, double dZOfs) {
-            dX += dXOfs;
-            dY += dYOfs;
-            dZ += dZOfs;
-        }
-
-        public void Invert() {
-            dX = -dX;
-            dY = -dY;
-            dZ = -dZ;
-        }
-
-        public void Scale(double dK) {
-            dX *= dK;
-            dY *= dK;
-            dZ *= dK;
-        }
-
-        public double Distance(C3DPoint Pt) {
-            double dDeltaX, dDeltaY, dDeltaZ;
-            dDeltaX = Pt.dX - dX;
-            dDeltaY = Pt.dY - dY;
-            dDeltaZ = Pt.dZ - dZ;
-            return Math.Sqrt(dDeltaX * dDeltaX + dDeltaY * dDeltaY + dDeltaZ * dDeltaZ);
         }
 
         public C3DPoint VectorProduct(C3DPoint V2) {
