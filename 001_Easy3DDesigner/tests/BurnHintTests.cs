@@ -143,6 +143,31 @@ public class BurnHintTests
     }
 
     [Fact]
+    public void RunHint_InASectionBurntAgainstTheContour_TheLoopSitsAtItsLink()
+    {
+        MainForm F = T.Start();
+        try
+        {
+            CEasy3DWpc W = Square(F, 0, 1, 2);
+            CSelector Sel = F.EC.Selector;
+            Sel.Clear();
+            W.GenTerminationHintSelectionList(W.m_TopProfile.Outline.m_MatchPts[0], Sel, true);
+            W.AddStartHint(Sel.m_SelList.Single(R => R.m_eDir == ESectionOri.Opposite), F.EC);   // the second candidate
+            Sel.Clear();
+            W.m_BurnOrder.Invalidate();
+            AddHint(F, EWorkMode.AddRunHint, 1);
+            CBurnSection S = W.m_BurnOrder[0];
+            Assert.Equal(ESectionOri.Opposite, S.Direction);
+            List<C2DSegment> Top = new List<C2DSegment>(), Bot = new List<C2DSegment>();
+            S.GetHintedApproximations(Top, Bot);
+            Assert.True(Top.Count > 5);
+            for (int i = 1; i < Top.Count; i++)   // one unbroken path on both layers
+                Assert.True((Top[i].StartPt - Top[i - 1].EndPt).Norm + (Bot[i].StartPt - Bot[i - 1].EndPt).Norm < 1e-9);
+        }
+        finally { T.Quit(F); }
+    }
+
+    [Fact]
     public void EditHint_LeadOutAndLoopPointsMove_DeleteLeadOutMergesSections_DeleteLoopKeepsThem()
     {
         MainForm F = T.Start();

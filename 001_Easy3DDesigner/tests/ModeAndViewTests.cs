@@ -112,6 +112,11 @@ public class ModeAndViewTests
         F.SetWorkMode(EWorkMode.DeleteLink);
         Click(Bot, Px(Bot, BO.m_MatchPts[2]));
         Assert.Equal("0-0", Links(TO));
+
+        Assert.True(W.AddNewLink(TO.m_MatchPts[1], BO.m_MatchPts[2]));
+        Assert.True(W.AddNewLink(TO.m_MatchPts[2], BO.m_MatchPts[3]));
+        Assert.False(W.AddNewLink(TO.m_MatchPts[2], BO.m_MatchPts[1]));   // from the last linked top point, crossing 1-2
+        Assert.Equal("0-0 1-2 2-3", Links(TO));
     });
 
     [Fact]
@@ -126,6 +131,29 @@ public class ModeAndViewTests
         Assert.Equal(3, W.m_Shell.m_Shells.Count);
         Assert.All(W.m_Shell.m_Shells, S => Assert.NotEmpty(S.m_Parts));
     }, true);
+
+    [Fact]
+    public void Unwrap_ShellThatWouldOverlapItself_IsSplitIntoPartsThatKeepEverySegment()
+    {
+        MainForm F = T.Start();
+        try
+        {
+            T.Import(F, T.ContourFile(1), T.Layer(1));
+            T.Import(F, T.ContourFile(0.2), T.Layer(2));
+            CEasy3DWpc W = F.m_Wpc;
+            W.m_dThick = 0.5;   // a thin plate, the small bottom turned by two points
+            Assert.True(W.AddNewLink(W.m_TopProfile.Outline.m_MatchPts[0], W.m_BotProfile.Outline.m_MatchPts[2]));
+            W.Approximate();
+            W.GenUnwrap();
+            List<C2DContour> Parts = W.m_Shell.m_Shells.Single().m_Parts;
+            Assert.True(Parts.Count > 1);
+            C2DContour TU = new C2DContour(), BU = new C2DContour();
+            new CSimpleUnwrapShell().UnwrapShell(W.m_TopProfile.Outline, 0, W.m_BotProfile.Outline, -0.5, TU, BU);
+            int iEdges = TU.m_Segs.Concat(BU.m_Segs).Count(g => g.m_eSegType != C2DSegment.SegmentType.MoveTo);
+            Assert.Equal(iEdges + 2 * Parts.Count, Parts.Sum(P => P.m_Segs.Count));   // each part closed by two rungs
+        }
+        finally { T.Quit(F); }
+    }
 
     [Fact]
     public void MoveMode_LeftDrag_MovesTheProfileByTheDrag() => With((F, W) =>
@@ -254,10 +282,14 @@ public class ModeAndViewTests
         C2DContour C = new C2DContour(new List<C2DPoint> { new C2DPoint(0, 0), new C2DPoint(10, 0) });
         C.m_Segs.Add(new C2DCircArcSegment(10, 0, -10, 10, -10, 0, true));   // quarter circle about (0,0)
         C2DSegment[] S = C.m_Segs.ToArray();
+        C2DCircArcSegment A = (C2DCircArcSegment)S[1];
+        A.SetAllowedDelta(0.1);
         C.Move(new C2DPoint(5, -3));
         AssertAt(15, -3, S[0].EndPt);
         AssertAt(5, 7, S[1].EndPt);
         AssertAt(5 + Math.Sqrt(50), -3 + Math.Sqrt(50), S[1].GetPointForTParam(0.5));
+        Assert.All(A.m_LinPts, P => Assert.Equal(10, Math.Sqrt((P.dX - 5) * (P.dX - 5) + (P.dY + 3) * (P.dY + 3)), 6));   // the approximation came along
+        Assert.Equal(10, A.GetDist(new C2DPoint(5, -3)), 6);   // the centre lies a radius off the arc
         C.Rotate(new C2DPoint(5, -3), Math.PI / 2);   // (x, y) -> (5 - y, -3 + x)
         AssertAt(5, 7, S[0].EndPt);
         AssertAt(5, 7, S[1].StartPt);

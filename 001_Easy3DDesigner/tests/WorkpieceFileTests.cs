@@ -34,6 +34,27 @@ public class WorkpieceFileTests
     }
 
     [Fact]
+    public void ImportProfile_ClockwiseOutline_IsTurnedCounterclockwise_LinesStillFollowItsArc()
+    {
+        MainForm F = T.Start();
+        try
+        {
+            // up the left side, over the top on a half circle about (50,50), down the right side, back
+            C2DContour Cw = new C2DContour(new List<C2DPoint> { new C2DPoint(0, 0), new C2DPoint(0, 50) });
+            Cw.m_Segs.Add(new C2DCircArcSegment(0, 50, 100, 0, 50, 0, false));
+            Cw.m_Segs.AddRange(new C2DContour(new List<C2DPoint> { new C2DPoint(100, 50), new C2DPoint(100, 0), new C2DPoint(0, 0) }).m_Segs);
+            MemoryStream S = new MemoryStream();
+            new C2DProfile { m_Outline = Cw }.SaveV1_00(new BinaryWriter(S, System.Text.Encoding.ASCII));
+            T.Import(F, S.ToArray(), T.Layer(1));
+
+            CCustom2DContour C = F.m_Wpc.m_TopProfile.Outline;
+            Assert.Equal(ELoopOrientation.CCWise, C.Orientation);
+            Assert.InRange(C.m_Approx.Sum(g => g.Length), 200 + Math.PI * 50 - 0.5, 200 + Math.PI * 50);   // the lines follow the arc
+        }
+        finally { T.Quit(F); }
+    }
+
+    [Fact]
     public void ImportProfile_OverLayerWithData_NoKeepsTheOldProfile_YesReplacesIt()
     {
         MainForm F = T.Start();
@@ -114,6 +135,11 @@ public class WorkpieceFileTests
             Assert.Equal(EWRRResult.InvalidFileFormat, F.m_Wpc.Load(sBad));
             File.WriteAllBytes(sBad, B.Take(B.Length / 2).ToArray());
             Assert.NotEqual(EWRRResult.OK, F.m_Wpc.Load(sBad));
+            // the outline's link record names bottom contour 7, which the file does not hold
+            byte[] Outline = new[] { -1, -1, 2 }.SelectMany(BitConverter.GetBytes).ToArray();
+            int iAt = Enumerable.Range(0, B.Length - 12).First(i => B.Skip(i).Take(12).SequenceEqual(Outline));
+            File.WriteAllBytes(sBad, B.Take(iAt + 4).Concat(BitConverter.GetBytes(7)).Concat(B.Skip(iAt + 8)).ToArray());
+            Assert.Equal(EWRRResult.InvalidFileFormat, F.m_Wpc.Load(sBad));
 
             F.m_Wpc.Clear();   // what OpenWpc does after a failed load
             F.Rebuild();

@@ -121,7 +121,8 @@ namespace OBNELIO
         {
             if (seznamPolozek.Count > 0)
             {
-                pbPreview.Image = VytvorStitek(seznamPolozek[0]);
+                // The previous preview is disposed once the new one is shown.
+                using (pbPreview.Image) pbPreview.Image = VytvorStitek(seznamPolozek[0]);
             }
         }
 
@@ -139,11 +140,13 @@ namespace OBNELIO
         }
 
         /// <summary>
-        /// Labels and pages are rebuilt before each print so the current options apply.
+        /// Labels and pages are rebuilt before each print so the current options apply; a size or
+        /// piece count that is no number ends the print with a message before the dialog.
         /// </summary>
         private void btnTisk_Click(object sender, EventArgs e)
         {
-            PripravitStitky();
+            try { PripravitStitky(); }
+            catch (FormatException ex) { MessageBox.Show("Tisk se nezdařil: " + ex.Message); return; }
             TisknoutStranky();
         }
 
@@ -247,7 +250,7 @@ namespace OBNELIO
         {
             // Stored in the field as well as used here, because PripravitStitky sizes blank labels
             // with it.
-            dpi = Graphics.FromHwnd(IntPtr.Zero).DpiX;
+            using (Graphics obrazovka = Graphics.FromHwnd(IntPtr.Zero)) dpi = obrazovka.DpiX;
 
             // Number of checked detail rows; it drives both the detail font size and the row
             // spacing.
@@ -280,13 +283,13 @@ namespace OBNELIO
                     Bitmap bitmap = new Bitmap(width, height);
 
                     // Získání grafického objektu z bitmapy
-                    Graphics graphics = Graphics.FromImage(bitmap);
+                    using Graphics graphics = Graphics.FromImage(bitmap);
 
                     // Vyplnění obrázku bílou barvou
                     graphics.Clear(Color.White);
 
                     // Vykreslení textu do grafického objektu
-                    Font _font = new Font("Arial", (float)Convert.ToDouble(tbStitekY.Text) / 2, FontStyle.Bold);
+                    using Font _font = new Font("Arial", (float)Convert.ToDouble(tbStitekY.Text) / 2, FontStyle.Bold);
 
                     // Zmenšení písma názvu, aby se vešel na šířku štítku
                     double maxSirkaNazvu = bitmap.Width * 0.8;
@@ -299,13 +302,14 @@ namespace OBNELIO
                     {
                         float novaVelikost = _nazevFont.Size - 1;
                         if (novaVelikost <= 0) break;
-                        _nazevFont = new Font(_nazevFont.FontFamily, novaVelikost, _nazevFont.Style);
+                        if (_nazevFont != _font) _nazevFont.Dispose();
+                        _nazevFont = new Font(_font.FontFamily, novaVelikost, _font.Style);
                         sirkaNazvu = graphics.MeasureString(p.Nazev, _nazevFont).Width;
                     }
 
                     // Detail font is a quarter of the height times fontSize, e.g. 74 / 4 * 1.27 ≈
                     // 23.5 pt.
-                    Font _textFont = new Font("Arial", (float)Convert.ToDouble(tbStitekY.Text) / 4 * (float)fontSize);
+                    using Font _textFont = new Font("Arial", (float)Convert.ToDouble(tbStitekY.Text) / 4 * (float)fontSize);
 
                     // Integer pixel step between detail rows. Example: 559 px and 7 rows gives
                     // (559 - 260) / 8 = 37, so the rows are drawn at y = 157, 194, ... 379.
@@ -329,6 +333,7 @@ namespace OBNELIO
 
                     // The name sits at (80, 80); detail rows are offset from marginY instead.
                     graphics.DrawString(nazev, _nazevFont, Brushes.Black, new PointF(marginX, marginX));
+                    if (_nazevFont != _font) _nazevFont.Dispose();
                     
                     if (cbSestava.Checked)
                     {
@@ -399,7 +404,7 @@ namespace OBNELIO
                     // px above the label's bottom edge.
                     if (cbZapati.Checked)
                     {
-                        Font _zapatiFont = new Font("Arial", (float)Convert.ToDouble(tbStitekY.Text) / 4, FontStyle.Italic);
+                        using Font _zapatiFont = new Font("Arial", (float)Convert.ToDouble(tbStitekY.Text) / 4, FontStyle.Italic);
                         float textPosY = bitmap.Size.Height - _zapatiFont.GetHeight(graphics) - 100;
                         nazev += "\n" + tbZapati.Text;
                         graphics.DrawString(tbZapati.Text, _zapatiFont, Brushes.Black, new PointF(marginX, textPosY));
@@ -430,11 +435,11 @@ namespace OBNELIO
                     // modes encode everything.
                     if (rbQR.Checked || rbQRall.Checked || rbQRnahled.Checked)
                     {
-                        var qrCodeGenerator = new QRCodeGenerator();
-                        var qrCodeData = qrCodeGenerator.CreateQrCode(nazev, QRCodeGenerator.ECCLevel.Q);
-                        var qrCode = new QRCode(qrCodeData);
+                        using var qrCodeGenerator = new QRCodeGenerator();
+                        using var qrCodeData = qrCodeGenerator.CreateQrCode(nazev, QRCodeGenerator.ECCLevel.Q);
+                        using var qrCode = new QRCode(qrCodeData);
                         int pixelsPerModule = 10;
-                        Bitmap qrCodeImage = qrCode.GetGraphic(pixelsPerModule);
+                        using Bitmap qrCodeImage = qrCode.GetGraphic(pixelsPerModule);
                         // The QR side starts at the label height in millimetres at single DPI (74
                         // mm gives about 280 px). It shrinks by 10% while the unshrunk name font
                         // height, a 20 px gap and the code exceed the height minus 100 px, or
@@ -450,7 +455,7 @@ namespace OBNELIO
                         }
                         // The QR image, generated at 10 px per module, is scaled to the final
                         // square size.
-                        Bitmap resizedImage = new Bitmap(qrCodeImage, new System.Drawing.Size(Convert.ToInt32(obrazekWidth), Convert.ToInt32(obrazekWidth)));
+                        using Bitmap resizedImage = new Bitmap(qrCodeImage, new System.Drawing.Size(Convert.ToInt32(obrazekWidth), Convert.ToInt32(obrazekWidth)));
 
                         float borderWidth = 80;
                         // Right edge kept 80 px from the label edge, matching the left margin.
@@ -471,7 +476,7 @@ namespace OBNELIO
                         string nahled = p.Nazev + ".jpg";
                         if (File.Exists(nahled))
                         {
-                            Image obrazek = Image.FromFile(nahled);
+                            using Image obrazek = Image.FromFile(nahled);
                             // The thumbnail box is a third of the width by half the height
                             // (integer division), e.g. 264 x 279 px on a 793 x 559 label.
                             double pageWidth = bitmap.Size.Width / 3;
@@ -500,9 +505,9 @@ namespace OBNELIO
                                 posX = bitmap.Size.Width - resizeWidth - 80;
                                 posY = (bitmap.Size.Height / 2) - (resizeHeigtht / 2);
                             }
-                            Bitmap resizedObrazek = new Bitmap(obrazek, new System.Drawing.Size(resizeWidth, resizeHeigtht));
+                            using Bitmap resizedObrazek = new Bitmap(obrazek, new System.Drawing.Size(resizeWidth, resizeHeigtht));
                             // Dark strokes are thickened to 3 px after scaling down.
-                            Bitmap outObrazek = RasterizeLines(resizedObrazek, 3);
+                            using Bitmap outObrazek = RasterizeLines(resizedObrazek, 3);
                             // Vykreslení obrázku na bitmapu
                             graphics.DrawImage(outObrazek, new Rectangle(posX, posY,
                                 resizeWidth, resizeHeigtht));

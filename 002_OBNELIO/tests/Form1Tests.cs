@@ -72,7 +72,8 @@ namespace OBNELIO.Tests
         static object Call(Form1 f, string name) =>
             typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
 
-        static Bitmap Preview(Form1 f) => (Bitmap)Field<PictureBox>(f, "pbPreview").Image;
+        /// <summary>A copy, since the form disposes each preview when it draws the next.</summary>
+        static Bitmap Preview(Form1 f) => (Bitmap)Field<PictureBox>(f, "pbPreview").Image?.Clone();
 
         static bool SameImage(Bitmap a, Bitmap b)
         {
@@ -181,6 +182,20 @@ namespace OBNELIO.Tests
             Call(form, "PripravitStitky");
             Assert.Equal(3, Field<List<Bitmap>>(form, "seznamStitku").Count);
             Assert.Single(Field<List<Bitmap>>(form, "seznamStranek"));
+            form.Close();
+        }
+
+        [Fact]
+        public void PrintWithAPieceCountOrSizeThatIsNoNumberShowsItsMessage()
+        {
+            WriteParts(Parts.Replace("§3§", "§1,5§"), "Windows-1250");
+            var form = Open("en");
+            Field<RadioButton>(form, "rbVsechny").Checked = true;
+            WithMessageBoxes(() => Field<Button>(form, "btnTisk").PerformClick());
+            Field<RadioButton>(form, "rbJeden").Checked = true;
+            Field<TextBox>(form, "tbStitekX").Text = "abc";
+            WithMessageBoxes(() => Field<Button>(form, "btnTisk").PerformClick());
+            Assert.Equal(2, messages.Count(m => m.Contains("Tisk se nezdařil")));
             form.Close();
         }
 

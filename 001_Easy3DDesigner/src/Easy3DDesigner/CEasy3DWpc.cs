@@ -245,14 +245,14 @@ namespace Easy3DDesigner
 				CCustom2DContour	BotC = m_BotProfile.GetContourByID(iBotID);
 				if (TopC == null || BotC == null)
 				{	// the referred contours are missing. this is a serious input error
-					eResult = EWRRResult.InvalidFileFormat;
+					return EWRRResult.InvalidFileFormat;
 				}
 				TopC.m_MPtLinks = new List<CMPtLink>();
 				for (int i=0; i<iNum; i++)
 				{
 					int		 iTop = R.ReadInt32();
 					int		 iBot = R.ReadInt32();
-					if (TopC != null || BotC != null)
+					if (TopC != null && BotC != null)
 					{
 						CMatchPoint	TopMPt, BotMPt;
 						if (iTop < TopC.m_MatchPts.Count && iTop >= 0)

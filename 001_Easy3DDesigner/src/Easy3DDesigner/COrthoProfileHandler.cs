@@ -930,6 +930,11 @@ namespace Easy3DDesigner
 				OGL.glDeleteLists(m_iDelMatchPtMarkLID, 1);
 				m_iDelMatchPtMarkLID = 0;
 			}
+			if (m_iMoveMarkLID != 0)
+			{
+				OGL.glDeleteLists(m_iMoveMarkLID, 1);
+				m_iMoveMarkLID = 0;
+			}
 		}
 
 		void OnOGLPan_OpenGLContextCreated(Object sender, EventArgs e)

@@ -26,7 +26,7 @@ namespace Easy3DDesigner
         {
             if (m.Msg == WM_MOUSEWHEEL || m.Msg == WM_MOUSEHWHEEL)
             {
-                IntPtr hControlUnderMouse = WindowFromPoint(new System.Drawing.Point((int)m.LParam));
+                IntPtr hControlUnderMouse = WindowFromPoint(new System.Drawing.Point((int)m.LParam.ToInt64()));
                 if (hControlUnderMouse == m.HWnd)
                     return false;
 

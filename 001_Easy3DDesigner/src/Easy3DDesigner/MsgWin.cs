@@ -151,6 +151,7 @@ namespace Easy3DDesigner
             Win.Owner       = Owner;;
             Result          = Win.ShowDialog();
             ms_bInModalMode = false;
+            Win.Dispose();
 
             return Result;
         }
@@ -192,7 +193,7 @@ namespace Easy3DDesigner
             DialogResult    dlgRes;
 
             ms_bInModalMode = true;
-            dlgRes          = Win.ShowDialog();
+            dlgRes          = Win.ShowDialog(Owner);
             ms_bInModalMode = false;
 
             return dlgRes;

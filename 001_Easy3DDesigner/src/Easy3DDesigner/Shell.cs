@@ -37,8 +37,8 @@ namespace Easy3DDesigner
             C2DContour Bot = new C2DContour();
 
             // jsou to jednoduche listy
-            Top.m_Segs.AddRange(TopUnwrap.m_Segs.GetRange(0, iSplitSeg - 1));
-            Bot.m_Segs.AddRange(BotUnwrap.m_Segs.GetRange(0, iSplitSeg - 1));
+            Top.m_Segs.AddRange(TopUnwrap.m_Segs.GetRange(0, iSplitSeg));
+            Bot.m_Segs.AddRange(BotUnwrap.m_Segs.GetRange(0, iSplitSeg));
 
             TopUnwrap.m_Segs.RemoveRange(0, iSplitSeg);
             BotUnwrap.m_Segs.RemoveRange(0, iSplitSeg);

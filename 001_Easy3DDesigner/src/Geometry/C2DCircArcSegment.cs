@@ -110,6 +110,7 @@ namespace Geometry
             m_Start.Offset(dX, dY);
             m_End.Offset(dX, dY);
             m_Center.Offset(dX, dY);
+            UpdateInternals();
         }
 
         public override void Rotate(C2DPoint ptOrigin, double dAngle)
@@ -128,6 +129,7 @@ namespace Geometry
             C2DPoint tmp = new C2DPoint(m_Start);
             m_Start.Assign(m_End);
             m_End.Assign(tmp);
+            UpdateInternals();
         }
 
         public override C2DPoint StartPt
@@ -215,7 +217,7 @@ namespace Geometry
             Ofs = Pt - this.m_Center;
             dNorm = Ofs.Norm;
             if (Ofs.IsZero())
-                return (dNorm);
+                return (this.m_R);
             dAngle = Ofs.Angle;
             if (IsAngleOnArc(dAngle))
                 return (Math.Abs(this.m_R - dNorm));

@@ -194,11 +194,11 @@ namespace Geometry
                 if (m_StartLink.m_BHFwd.IsEndHint())
                     DirFromStart = ESectionOri.Opposite;
             }
-            if (m_EndLink.m_BHFwd != null)
+            if (m_EndLink.m_BHBack != null)
             {
-                if (m_EndLink.m_BHFwd.IsEndHint())
+                if (m_EndLink.m_BHBack.IsEndHint())
                     DirFromEnd = ESectionOri.Direct;
-                if (m_EndLink.m_BHFwd.IsStartHint())
+                if (m_EndLink.m_BHBack.IsStartHint())
                     DirFromEnd = ESectionOri.Opposite;
             }
             if (DirFromStart == DirFromEnd)
@@ -379,7 +379,7 @@ namespace Geometry
 
                 m_RunHints = new Dictionary<int, Easy3DDesigner.CBurnHint>();
                 foreach (KeyValuePair<int, Easy3DDesigner.CBurnHint> Pair in OldHints)
-                    m_RunHints.Add(this.m_TopApprox.Count - 1 - Pair.Key, Pair.Value);
+                    m_RunHints.Add(this.m_TopApprox.Count - Pair.Key, Pair.Value);
             }
         }
 

@@ -703,7 +703,7 @@ namespace Geometry
 					}
 					else
 					{
-						iAfterGreater = m_MPtLinks.Count;
+						iAfterGreater = iStartPos > 0 ? iStartPos : m_MPtLinks.Count;	// the end of the cycle
 					}
 				}
 
@@ -729,7 +729,7 @@ namespace Geometry
 				if (bIsIncreasing) return m;
 				if (m == iAfterGreater) break;
 
-				m = (m + 1) % m_MPtLinks.Count;
+				m = (m + 1) % (m_MPtLinks.Count + 1);	// inserting at Count appends
 			}
 
 			return -1;

@@ -246,15 +246,18 @@ namespace OpenGL
 
             // Each pass makes one triangle from the previous rim point through the apex to the
             // current rim point. On i = 0 both rim points are (1,0), so that first triangle has
-            // zero area.
+            // zero area; the last pass closes the wall back at angle 0. The rim points carry the
+            // side's normal, which leans out and up.
             OGL.glBegin(OGL.GL_TRIANGLES);
-                for(i=0;i<iSlices;i++)
+                for(i=0;i<=iSlices;i++)
                 {
+                    OGL.glNormal3f((float)prex,1,(float)prey);
                     OGL.glVertex3f((float)prex,0,(float)prey);
                     OGL.glVertex3f(0,1,0);
 
                     x = Math.Cos(i*dDelta);
                     y = Math.Sin(i*dDelta);
+                    OGL.glNormal3f((float)x,1,(float)y);
                     OGL.glVertex3f((float)x,0,(float)y);
 				    prex = x;
                     prey = y;
@@ -298,8 +301,9 @@ namespace OpenGL
 					OGL.glVertex3f(1,1,0);
 					for(i=1;i<iSlices;i++)
 					{
+						// the other way round than the bottom cap, so that the top cap faces +Y
 						x = Math.Cos(i*dDelta);
-						y = Math.Sin(i*dDelta);
+						y = -Math.Sin(i*dDelta);
 						OGL.glVertex3f((float)x,1,(float)y);
 					}
 					OGL.glVertex3f(1,1,0);

@@ -95,11 +95,9 @@ namespace OpenGL
             /* get the device context (DC) */
             m_hDC = OGL.GetDC(this.Handle);
 
-            // Any non-zero last error after GetDC counts as failure: the handle is dropped and no
-            // RC is created, so OnPaint takes the failure path.
-            uint uRes = OGL.GetLastError();
-
-            if (uRes != 0)
+            // GetDC gives no handle on failure: then no RC is created, so OnPaint takes the
+            // failure path.
+            if (m_hDC == IntPtr.Zero)
             {
                 m_hDC = IntPtr.Zero;
 
@@ -278,6 +276,7 @@ namespace OpenGL
             // Background painting is suppressed, so this fill over the whole control is what
             // covers stale window content; redBrush simply carries BackColor.
             graphics.FillRectangle(redBrush, 0, 0, this.Width, this.Height);
+            redBrush.Dispose();
         }
 
         /// <summary>

@@ -52,13 +52,14 @@ namespace OpenGL
                 switch (Vertex.m_iType)
                 {
                     case 0xfffffffe:
-                        // finish segment
-                        break;
+                        // finish segment: the primitive ends as at the end of the surface
+                        goto case 0xffffffff;
                     case 0xffffffff:
                         // end surface
                         if (bBeginDo == true)
                             OGL.glEnd();
                         bBeginDo = false;
+                        iType = 0xfffffffe;
                         break;
                     default:
                         if (iType != Vertex.m_iType)
@@ -92,7 +93,8 @@ namespace OpenGL
                         break;
                 }
             }
-            OGL.glEnd();
+            if (bBeginDo == true)
+                OGL.glEnd();
         }
 
         public void DrawSurfaces()
