@@ -1,5 +1,7 @@
+using System.Runtime.InteropServices;
 using Easy3DDesigner;
 using Geometry;
+using OpenGL;
 using static System.Windows.Forms.MouseButtons;
 
 // Issue C: match points, links, move and rotate, and the views, driven by the views' mouse and keys.
@@ -195,6 +197,48 @@ public class ModeAndViewTests
         Click(W.m_BotHnd, Px(W.m_BotHnd, W.m_BotProfile.Outline.m_MatchPts[0]));
         Assert.Equal("", Links(W.m_TopProfile.Outline));
         Assert.Equal(ELinkEditState.BottomPtSelected, F.EC.eLinkEditState);
+    });
+
+    [DllImport("libGL.so.1")] static extern void glFeedbackBuffer(int iSize, uint eType, IntPtr pBuffer);
+    [DllImport("libGL.so.1")] static extern int glRenderMode(uint eMode);
+
+    [Fact]
+    public void PerspectiveView_MatchPointMarker_ConeWallIsClosed_LitOtherwiseThanItsBase() => With((F, W) =>
+    {
+        F.m_PerspCtrl.ReInitializeOpenGL();   // the view's context is current, with its lights
+        IntPtr pBuf = Marshal.AllocHGlobal(4 * 4096);
+        float[] B;
+        try
+        {
+            glFeedbackBuffer(4096, 0x0602, pBuf);   // GL_3D_COLOR: x, y, z, r, g, b, a a vertex
+            glRenderMode(0x1C01);                    // GL_FEEDBACK
+            OGL.glMatrixMode(OGL.GL_PROJECTION);
+            OGL.glLoadIdentity();
+            OGL.glOrtho(-10, 10, -10, 10, -10, 10);
+            OGL.glMatrixMode(OGL.GL_MODELVIEW);
+            OGL.glLoadIdentity();
+            OGL.glRotatef(25, 1, 0, 0);
+            OGL.glRotatef(10, 0, 0, 1);
+            OGL.glColor4f(1, 1, 1, 1);
+            OGL.glRotatef(-90, 1, 0, 0);
+            // the cone of the view's match point marker, drawn as its list is made (replaying the
+            // list in feedback mode gives back only its first primitive here)
+            typeof(OGL).Assembly.GetType("OpenGL.OGLH").GetMethod("glhCone").Invoke(null, new object[] { 0f, -6f, 0f, 2f, 6f, 8 });
+            B = new float[glRenderMode(0x1C00)];
+            Marshal.Copy(pBuf, B, 0, B.Length);
+        }
+        finally { Marshal.FreeHGlobal(pBuf); }
+        List<float[][]> Tris = new List<float[][]>();   // polygon tokens: 0x0703, count, the vertices
+        for (int i = 0; i < B.Length; i += 2 + 7 * (int)B[i + 1])
+            Tris.Add(Enumerable.Range(0, (int)B[i + 1]).Select(v => B.Skip(i + 2 + 7 * v).Take(7).ToArray()).ToArray());
+        Assert.All(Tris, t => Assert.Equal(3, t.Length));
+        double Area(float[][] t) => Math.Abs((t[1][0] - t[0][0]) * (t[2][1] - t[0][1]) - (t[2][0] - t[0][0]) * (t[1][1] - t[0][1]));
+        List<float[][]> Wall = Tris.Skip(8).ToList();   // after the eight triangles of the base fan
+        Assert.Equal(8, Wall.Count(t => Area(t) > 1e-3));
+        // a rim point of the wall is lit otherwise than the same point of the base, which faces down
+        float[][] Base = Tris.Take(8).SelectMany(t => t).ToArray();
+        Assert.All(Wall.Where(t => Area(t) > 1e-3), t => Assert.NotEqual(
+            Base.First(v => Math.Abs(v[0] - t[0][0]) + Math.Abs(v[1] - t[0][1]) + Math.Abs(v[2] - t[0][2]) < 1e-3).Skip(3), t[0].Skip(3)));
     });
 
     static ToolStripMenuItem ViewItem(MainForm F, string sText) => F.MainMenuStrip.Items.OfType<ToolStripMenuItem>()
