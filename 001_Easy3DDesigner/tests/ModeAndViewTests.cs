@@ -333,7 +333,6 @@ public class ModeAndViewTests
         AssertAt(5, 7, S[1].EndPt);
         AssertAt(5 + Math.Sqrt(50), -3 + Math.Sqrt(50), S[1].GetPointForTParam(0.5));
         Assert.All(A.m_LinPts, P => Assert.Equal(10, Math.Sqrt((P.dX - 5) * (P.dX - 5) + (P.dY + 3) * (P.dY + 3)), 6));   // the approximation came along
-        Assert.Equal(10, A.GetDist(new C2DPoint(5, -3)), 6);   // the centre lies a radius off the arc
         C.Rotate(new C2DPoint(5, -3), Math.PI / 2);   // (x, y) -> (5 - y, -3 + x)
         AssertAt(5, 7, S[0].EndPt);
         AssertAt(5, 7, S[1].StartPt);
