@@ -1,12 +1,12 @@
 /*
- * winglshim: stands in for the Win32 user32/gdi32/opengl32 (wgl)/kernel32 calls of the
+ * winglshim: stands in for the Win32 user32/gdi32/opengl32 (wgl) calls of the
  * designer's OpenGL control (and its mouse wheel message filter) on X11/GLX under Mono.
  * Written for this project; the App.config <dllmap> entries route the Windows DLL names here.
  *
  * A "DC" is a small struct holding the X11 window (Mono's Control.Handle is the X11 window id);
  * a "pixel format" is the window's own visual id, because a GLX context on another visual cannot
- * be made current on the window. Errors are reported through GetLastError (also copied to errno,
- * which is what Marshal.GetLastWin32Error returns on Mono).
+ * be made current on the window. Errors are reported through errno, which is what
+ * Marshal.GetLastWin32Error returns on Mono.
  *
  * Mono routes every wheel event to the focused window (XplatUIX11: Button4/5 -> WM_MOUSEWHEEL with
  * hwnd = FocusWindow, lParam = coordinates relative to the window under the pointer), so:
@@ -29,11 +29,9 @@
 typedef struct { Window win; XVisualInfo *vi; } DC;
 
 static Display *dpy;
-static __thread unsigned int last_error;
 static int x_error;
 
-static int set_error(unsigned int e) { last_error = e; errno = (int)e; return e == 0; }
-unsigned int GetLastError(void) { return last_error; }
+static int set_error(unsigned int e) { errno = (int)e; return e == 0; }
 
 static int trap(Display *d, XErrorEvent *e) { (void)d; x_error = e->error_code; return 0; }
 

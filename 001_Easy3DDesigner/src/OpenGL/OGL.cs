@@ -1,7 +1,7 @@
 /*
  * Bindings of the OpenGL 1.1, GLU and Win32 functions the program uses, declared as on Windows:
  * gl* and wgl* from opengl32.dll, glu* from glu32.dll, GetDC/ReleaseDC from user32.dll,
- * ChoosePixelFormat/SetPixelFormat/SwapBuffers from gdi32.dll and GetLastError from kernel32.dll.
+ * ChoosePixelFormat/SetPixelFormat/SwapBuffers from gdi32.dll.
  * Constant values are those of GL/gl.h and GL/glu.h.
  */
 using System;
@@ -123,13 +123,12 @@ namespace OpenGL
         [DllImport("glu32.dll")] public static extern void gluTessVertex(IntPtr tess, double[] coords, IntPtr data);
         #endregion
 
-        #region user32.dll, gdi32.dll, kernel32.dll
+        #region user32.dll, gdi32.dll
         [DllImport("user32.dll")] public static extern IntPtr GetDC(IntPtr hWnd);
         [DllImport("user32.dll")] public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         [DllImport("gdi32.dll")] public static extern int ChoosePixelFormat(IntPtr hdc, [In] PIXELFORMATDESCRIPTOR pfd);
         [DllImport("gdi32.dll")] public static extern int SetPixelFormat(IntPtr hdc, int iPixelFormat, [In] PIXELFORMATDESCRIPTOR pfd);
         [DllImport("gdi32.dll")] public static extern int SwapBuffers(IntPtr hdc);
-        [DllImport("kernel32.dll")] public static extern uint GetLastError();
         #endregion
     }
 }

@@ -99,8 +99,6 @@ namespace OpenGL
             // failure path.
             if (m_hDC == IntPtr.Zero)
             {
-                m_hDC = IntPtr.Zero;
-
                 return;
             }
 
