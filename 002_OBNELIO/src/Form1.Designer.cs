@@ -8,7 +8,7 @@ namespace OBNELIO
         private System.ComponentModel.IContainer components = null;
         private PictureBox pbPreview;
         private GroupBox gbParametry;
-        private Label label2;
+        private Label labelRozmerX;
         private TextBox tbStitekY;
         private TextBox tbStitekX;
 
@@ -21,7 +21,7 @@ namespace OBNELIO
         private CheckBox cbSestava;
         private CheckBox cbNazev;
         private Button btnTisk;
-        private Label label5;
+        private Label labelPocetX;
         private Label labelPocet;
         private Label labelRozmer;
         private CheckBox cbJakost;
@@ -69,10 +69,10 @@ namespace OBNELIO
             gbParametry = new GroupBox();
             numY = new NumericUpDown();
             numX = new NumericUpDown();
-            label5 = new Label();
+            labelPocetX = new Label();
             labelPocet = new Label();
             labelRozmer = new Label();
-            label2 = new Label();
+            labelRozmerX = new Label();
             tbStitekY = new TextBox();
             tbStitekX = new TextBox();
             gbUdaje = new GroupBox();
@@ -121,10 +121,10 @@ namespace OBNELIO
             // 
             gbParametry.Controls.Add(numY);
             gbParametry.Controls.Add(numX);
-            gbParametry.Controls.Add(label5);
+            gbParametry.Controls.Add(labelPocetX);
             gbParametry.Controls.Add(labelPocet);
             gbParametry.Controls.Add(labelRozmer);
-            gbParametry.Controls.Add(label2);
+            gbParametry.Controls.Add(labelRozmerX);
             gbParametry.Controls.Add(tbStitekY);
             gbParametry.Controls.Add(tbStitekX);
             gbParametry.Location = new Point(12, 12);
@@ -156,14 +156,14 @@ namespace OBNELIO
             numX.Value = new decimal(new int[] { 2, 0, 0, 0 });
             numX.ValueChanged += numX_ValueChanged;
             // 
-            // label5
+            // labelPocetX
             // 
-            label5.AutoSize = true;
-            label5.Location = new Point(100, 162);
-            label5.Name = "label5";
-            label5.Size = new Size(20, 25);
-            label5.TabIndex = 11;
-            label5.Text = "x";
+            labelPocetX.AutoSize = true;
+            labelPocetX.Location = new Point(100, 162);
+            labelPocetX.Name = "labelPocetX";
+            labelPocetX.Size = new Size(20, 25);
+            labelPocetX.TabIndex = 11;
+            labelPocetX.Text = "x";
             // 
             // labelPocet
             // 
@@ -183,14 +183,14 @@ namespace OBNELIO
             labelRozmer.TabIndex = 7;
             labelRozmer.Text = "Rozměr [mm]:";
             // 
-            // label2
+            // labelRozmerX
             // 
-            label2.AutoSize = true;
-            label2.Location = new Point(100, 80);
-            label2.Name = "label2";
-            label2.Size = new Size(20, 25);
-            label2.TabIndex = 3;
-            label2.Text = "x";
+            labelRozmerX.AutoSize = true;
+            labelRozmerX.Location = new Point(100, 80);
+            labelRozmerX.Name = "labelRozmerX";
+            labelRozmerX.Size = new Size(20, 25);
+            labelRozmerX.TabIndex = 3;
+            labelRozmerX.Text = "x";
             // 
             // tbStitekY
             // 
@@ -421,7 +421,7 @@ namespace OBNELIO
             btnZavrit.TabIndex = 5;
             btnZavrit.Text = "Zavřít";
             btnZavrit.UseVisualStyleBackColor = true;
-            btnZavrit.Click += btnStorno_Click;
+            btnZavrit.Click += btnZavrit_Click;
             // 
             // printDocument1
             // 

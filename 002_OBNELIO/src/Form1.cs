@@ -178,9 +178,9 @@ namespace OBNELIO
                         seznamStitku.Add(_stitek);
                     }
                 }
-                int numberOfPacesInRow = (int)numX.Value;
+                int numberOfLabelsInRow = (int)numX.Value;
                 int numberOfRows = (int)numY.Value;
-                int maxPocetStitkuNaStrance = numberOfRows * numberOfPacesInRow;
+                int maxPocetStitkuNaStrance = numberOfRows * numberOfLabelsInRow;
                 int numStitku = seznamStitku.Count;
                 // Pads the last page with blanks to a full grid. Example: 2 columns x 4 rows = 8
                 // per page; 13 labels leave 13 % 8 = 5, so 3 blanks are added, giving 16 labels on
@@ -213,7 +213,7 @@ namespace OBNELIO
                     int labelsToPrint = Math.Min(maxPocetStitkuNaStrance, seznamStitku.Count - pageIndex);
                     // All labels share one size, so the first label sets the cell size and the
                     // page is columns x rows cells with no gaps.
-                    int pageWidth = numberOfPacesInRow * seznamStitku[0].Width;
+                    int pageWidth = numberOfLabelsInRow * seznamStitku[0].Width;
                     int pageHeight = numberOfRows * seznamStitku[0].Height;
 
                     Bitmap stranka = new Bitmap(pageWidth, pageHeight);
@@ -222,7 +222,7 @@ namespace OBNELIO
                     int labelIndex = 0;
                     for (int row = 0; row < numberOfRows; row++)
                     {
-                        for (int col = 0; col < numberOfPacesInRow; col++)
+                        for (int col = 0; col < numberOfLabelsInRow; col++)
                         {
                             // Guard for a partial page; cells past the end would stay transparent.
                             if (labelIndex < labelsToPrint)
@@ -482,7 +482,7 @@ namespace OBNELIO
                             double pageWidth = bitmap.Size.Width / 3;
                             double pageHeight = bitmap.Size.Height / 2;
 
-                            int resizeWidth, resizeHeigtht, posX, posY;
+                            int resizeWidth, resizeHeight, posX, posY;
 
                             double imageRatio = (double)obrazek.Width / (double)obrazek.Height;
                             double pageRatio = pageWidth / pageHeight;
@@ -493,24 +493,24 @@ namespace OBNELIO
                             {
                                 // Obrázek je širší než stránka
                                 resizeWidth = Convert.ToInt32(pageWidth);
-                                resizeHeigtht = Convert.ToInt32(pageWidth / imageRatio);
+                                resizeHeight = Convert.ToInt32(pageWidth / imageRatio);
                                 posX = bitmap.Size.Width - resizeWidth - 80;
-                                posY = (bitmap.Size.Height / 2) - (resizeHeigtht / 2);
+                                posY = (bitmap.Size.Height / 2) - (resizeHeight / 2);
                             }
                             else
                             {
                                 // Obrázek je vyšší nebo stejné poměry stran jako stránka
                                 resizeWidth = Convert.ToInt32(pageHeight * imageRatio);
-                                resizeHeigtht = Convert.ToInt32(pageHeight);
+                                resizeHeight = Convert.ToInt32(pageHeight);
                                 posX = bitmap.Size.Width - resizeWidth - 80;
-                                posY = (bitmap.Size.Height / 2) - (resizeHeigtht / 2);
+                                posY = (bitmap.Size.Height / 2) - (resizeHeight / 2);
                             }
-                            using Bitmap resizedObrazek = new Bitmap(obrazek, new System.Drawing.Size(resizeWidth, resizeHeigtht));
+                            using Bitmap resizedObrazek = new Bitmap(obrazek, new System.Drawing.Size(resizeWidth, resizeHeight));
                             // Dark strokes are thickened to 3 px after scaling down.
                             using Bitmap outObrazek = RasterizeLines(resizedObrazek, 3);
                             // Vykreslení obrázku na bitmapu
                             graphics.DrawImage(outObrazek, new Rectangle(posX, posY,
-                                resizeWidth, resizeHeigtht));
+                                resizeWidth, resizeHeight));
                         }
                     }
 
@@ -691,7 +691,7 @@ namespace OBNELIO
             GenerovatNahled();
         }
 
-        private void btnStorno_Click(object sender, EventArgs e)
+        private void btnZavrit_Click(object sender, EventArgs e)
         {
             // Closing raises FormClosing, which saves the settings.
             Close();
