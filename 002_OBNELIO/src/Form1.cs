@@ -11,8 +11,6 @@
 using QRCoder;
 using System.Drawing.Printing;
 using System.Globalization;
-using System.Reflection;
-using System.Resources;
 using System.Text;
 using System.Xml.Linq;
 
@@ -72,9 +70,7 @@ namespace OBNELIO
                 // Code page encodings such as Windows-1250 and Windows-1251 are not available in
                 // .NET until this provider is registered.
                 Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-                var content = File.ReadAllBytes(soubor);
-                Encoding enc;
-                enc = Encoding.GetEncoding("Windows-1250");
+                Encoding enc = Encoding.GetEncoding("Windows-1250");
                 // Russian and Bulgarian files are read as Windows-1251, every other language as
                 // Windows-1250.
                 if (parametr == "ru" || parametr == "bg" || parametr == "-ru" || parametr == "-bg")
@@ -313,7 +309,7 @@ namespace OBNELIO
 
                     // Integer pixel step between detail rows. Example: 559 px and 7 rows gives
                     // (559 - 260) / 8 = 37, so the rows are drawn at y = 157, 194, ... 379.
-                    int roztec = (int)((bitmap.Size.Height - 260) / (pocetRadkuNazvu + 1));
+                    int roztec = (bitmap.Size.Height - 260) / (pocetRadkuNazvu + 1);
 
                     // nazev starts as the name and gathers each checked detail line below; in
                     // plain QR mode it becomes the QR payload.
@@ -455,7 +451,7 @@ namespace OBNELIO
                         }
                         // The QR image, generated at 10 px per module, is scaled to the final
                         // square size.
-                        using Bitmap resizedImage = new Bitmap(qrCodeImage, new System.Drawing.Size(Convert.ToInt32(obrazekWidth), Convert.ToInt32(obrazekWidth)));
+                        using Bitmap resizedImage = new Bitmap(qrCodeImage, new Size(Convert.ToInt32(obrazekWidth), Convert.ToInt32(obrazekWidth)));
 
                         float borderWidth = 80;
                         // Right edge kept 80 px from the label edge, matching the left margin.
@@ -484,7 +480,7 @@ namespace OBNELIO
 
                             int resizeWidth, resizeHeight, posX, posY;
 
-                            double imageRatio = (double)obrazek.Width / (double)obrazek.Height;
+                            double imageRatio = (double)obrazek.Width / obrazek.Height;
                             double pageRatio = pageWidth / pageHeight;
                             // Fits the image inside the box keeping its aspect ratio, 80 px from
                             // the right edge and vertically centred. Example: an 800 x 600 drawing
@@ -494,7 +490,7 @@ namespace OBNELIO
                                 // Obrázek je širší než stránka
                                 resizeWidth = Convert.ToInt32(pageWidth);
                                 resizeHeight = Convert.ToInt32(pageWidth / imageRatio);
-                                posX = bitmap.Size.Width - resizeWidth - 80;
+                                posX = bitmap.Size.Width - resizeWidth - marginX;
                                 posY = (bitmap.Size.Height / 2) - (resizeHeight / 2);
                             }
                             else
@@ -502,10 +498,10 @@ namespace OBNELIO
                                 // Obrázek je vyšší nebo stejné poměry stran jako stránka
                                 resizeWidth = Convert.ToInt32(pageHeight * imageRatio);
                                 resizeHeight = Convert.ToInt32(pageHeight);
-                                posX = bitmap.Size.Width - resizeWidth - 80;
+                                posX = bitmap.Size.Width - resizeWidth - marginX;
                                 posY = (bitmap.Size.Height / 2) - (resizeHeight / 2);
                             }
-                            using Bitmap resizedObrazek = new Bitmap(obrazek, new System.Drawing.Size(resizeWidth, resizeHeight));
+                            using Bitmap resizedObrazek = new Bitmap(obrazek, new Size(resizeWidth, resizeHeight));
                             // Dark strokes are thickened to 3 px after scaling down.
                             using Bitmap outObrazek = RasterizeLines(resizedObrazek, 3);
                             // Vykreslení obrázku na bitmapu
@@ -607,7 +603,7 @@ namespace OBNELIO
             if (currentPageIndex < seznamStranek.Count)
             {
                 Bitmap image = seznamStranek[currentPageIndex];
-                RectangleF destinationRect = (RectangleF)e.PageBounds;
+                RectangleF destinationRect = e.PageBounds;
 
                 // Zachování proporcí obrázku při zmenšování na velikost stránky
                 float scaleFactor = Math.Min(destinationRect.Width / image.Width, destinationRect.Height / image.Height);
@@ -748,7 +744,6 @@ namespace OBNELIO
                 rbNahled.Checked = Convert.ToBoolean(nastaveniElement.Element("nahled")?.Value);
                 rbQR.Checked = Convert.ToBoolean(nastaveniElement.Element("qr")?.Value);
                 rbQRall.Checked = Convert.ToBoolean(nastaveniElement.Element("qrAll")?.Value);
-                rbQRall.Checked = Convert.ToBoolean(nastaveniElement.Element("qrAll")?.Value);
                 rbQRnahled.Checked = Convert.ToBoolean(nastaveniElement.Element("qrNahled")?.Value);
                 rbNic.Checked = Convert.ToBoolean(nastaveniElement.Element("nic")?.Value);
 
@@ -821,60 +816,47 @@ namespace OBNELIO
         }
 
         /// <summary>
-        /// Maps the language code to a culture and resource name; any code not listed falls back to
-        /// cs-CZ.
+        /// Maps the language code to a culture; any code not listed falls back to cs-CZ.
         /// </summary>
         private void NacistLokalizaci(string lokalizace)
         {
-            string slozkaLang = @"Resources";
             CultureInfo cul;
             switch (lokalizace)
             {
                 case "en":
                     cul = new CultureInfo("en-US");
-                    slozkaLang = slozkaLang + @".en";
                     break;
                 case "pl":
                     cul = new CultureInfo("pl-PL");
-                    slozkaLang = slozkaLang + @".pl";
                     break;
                 case "hu":
                     cul = new CultureInfo("hu-HU");
-                    slozkaLang = slozkaLang + @".hu";
                     break;
                 case "de":
                     cul = new CultureInfo("de-DE");
-                    slozkaLang = slozkaLang + @".de";
                     break;
                 case "fr":
                     cul = new CultureInfo("fr-FR");
-                    slozkaLang = slozkaLang + @".fr";
                     break;
                 case "hr":
                     cul = new CultureInfo("hr-HR");
-                    slozkaLang = slozkaLang + @".hr";
                     break;
                 case "ro":
                     cul = new CultureInfo("ro-RO");
-                    slozkaLang = slozkaLang + @".ro";
                     break;
                 case "pt":
                     cul = new CultureInfo("pt-PT");
-                    slozkaLang = slozkaLang + @".pt";
                     break;
                 case "ru":
                     cul = new CultureInfo("ru-RU");
-                    slozkaLang = slozkaLang + @".ru";
                     break;
                 case "bg":
                     cul = new CultureInfo("bg-BG");
-                    slozkaLang = slozkaLang + @".bg";
                     break;
                 default:
                     cul = new CultureInfo("cs-CZ");
                     break;
             }
-            ResourceManager resourceManager = new ResourceManager(slozkaLang, Assembly.GetExecutingAssembly());
             // The thread culture is set before the captions below are read and before any size is
             // parsed, so culture-dependent lookups and number parsing follow the chosen language.
             Thread.CurrentThread.CurrentCulture = cul;
