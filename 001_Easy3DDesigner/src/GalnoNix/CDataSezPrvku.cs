@@ -83,14 +83,14 @@ namespace GalnoNix
         {
             try
             {
-                W.Write((double)this.xr);
-                W.Write((double)this.yr);
+                W.Write(this.xr);
+                W.Write(this.yr);
                 for (int i = 0; i < 5; i++)
                 {
-                    W.Write((double)this.wr[i]);
+                    W.Write(this.wr[i]);
                 }
-                W.Write((int)this.kor);
-                W.Write((int)this.typr);
+                W.Write(this.kor);
+                W.Write(this.typr);
 
                 W.Write(this.var1);
                 W.Write(this.var2);

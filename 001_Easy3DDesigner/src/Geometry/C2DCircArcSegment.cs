@@ -177,11 +177,11 @@ namespace Geometry
             UpdateInternals();
         }
 
-        public override System.Windows.Rect BoundRect
+        public override Rect BoundRect
         {
             get
             {
-                System.Windows.Rect ret = new System.Windows.Rect(Math.Min(m_Start.dX, m_End.dX), Math.Min(m_Start.dY, m_End.dY),
+                Rect ret = new Rect(Math.Min(m_Start.dX, m_End.dX), Math.Min(m_Start.dY, m_End.dY),
                     Math.Abs(m_End.dX - m_Start.dX), Math.Abs(m_End.dY - m_Start.dY));
                 if (IsAngleOnArc(0))
                     ret.Union(new Point(m_Center.dX + m_R, m_Center.dY));
@@ -244,7 +244,6 @@ namespace Geometry
 
         public override double GetTParamForPoint(C2DPoint Pt)
         {
-            double dRet;
             double dAngle, dAngOfs;
             C2DPoint Ofs;
 
@@ -253,8 +252,7 @@ namespace Geometry
                 return 0;
             dAngle = Ofs.Angle;
             dAngOfs = Geometry.OrientedAngle(m_dStartAngle, dAngle, m_bCCWise);
-            dRet = dAngOfs / m_dSweepAngle;
-            return dRet;
+            return dAngOfs / m_dSweepAngle;
         }
 
         public override C2DPoint GetPointForTParam(double dT)
@@ -291,8 +289,7 @@ namespace Geometry
 
         private double GetEndAngle()
         {
-            C2DPoint EndOfsFromCenter;
-            EndOfsFromCenter = m_EndOfs - m_CenterOfs;
+            C2DPoint EndOfsFromCenter = m_EndOfs - m_CenterOfs;
             return (Math.Atan2(EndOfsFromCenter.dY, EndOfsFromCenter.dX));
         }
 
@@ -361,8 +358,7 @@ namespace Geometry
 
         public int GetApproxSubsegCount(double dDelta)
         {
-            double dStep;
-            dStep = GetApproxStep(dDelta);
+            double dStep = GetApproxStep(dDelta);
             if (!m_bCCWise)
                 dStep = -dStep;
             return (Convert.ToInt32(Math.Truncate(Math.Abs(m_dSweepAngle / dStep))) + 1);
@@ -397,11 +393,11 @@ namespace Geometry
         public override bool DrawWireModel(bool bFirstPt, bool bLastPt)
         {
             if (bFirstPt)
-                OGL.glVertex3f((float)m_Start.fX, (float)m_Start.fY, 0.0F);
+                OGL.glVertex3f(m_Start.fX, m_Start.fY, 0.0F);
             foreach (C3DPoint Pt in m_LinPts)
-                OGL.glVertex3f((float)Pt.fX, (float)Pt.fY, 0.0F);
+                OGL.glVertex3f(Pt.fX, Pt.fY, 0.0F);
             if (bLastPt)
-                OGL.glVertex3f((float)m_End.fX, (float)m_End.fY, 0.0F);
+                OGL.glVertex3f(m_End.fX, m_End.fY, 0.0F);
             return false;
         }
     }

@@ -193,22 +193,22 @@ namespace Geometry
         {
             iSegInd=-1;
             dDist=Double.MaxValue;
-            double dDistt;
-            C2DSegment SealSeg=null;
+            double dCurrDist;
+            C2DSegment NearestSeg=null;
             for (int i=0; i<m_Segs.Count; i++)
             {
-                dDistt=m_Segs[i].GetDist(Pt);
-                if (dDistt<dDist)
+                dCurrDist=m_Segs[i].GetDist(Pt);
+                if (dCurrDist<dDist)
                 {
-                    dDist=dDistt;
-                    SealSeg=m_Segs[i];
+                    dDist=dCurrDist;
+                    NearestSeg=m_Segs[i];
                     iSegInd=i;
                 }
             }
-            return SealSeg;
+            return NearestSeg;
         }
 
-        public EWRRResult Load(System.IO.BinaryReader R)
+        public EWRRResult Load(BinaryReader R)
         {
             EWRRResult eRes=EWRRResult.GenericError;
             CDataSezPrvku D=new CDataSezPrvku();
@@ -231,7 +231,7 @@ namespace Geometry
             } while (eRes==EWRRResult.OK);
             return eRes;
         }
-        public EWRRResult Save(System.IO.BinaryWriter W)
+        public EWRRResult Save(BinaryWriter W)
         {
             foreach (C2DSegment Seg in m_Segs)
             {

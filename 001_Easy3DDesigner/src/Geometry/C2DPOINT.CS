@@ -30,8 +30,8 @@ namespace Geometry {
         }
 
         public bool IsZero() {
-            return (dX > -0.00001 && dX < 0.00001)
-                && (dY > -0.00001 && dY < 0.00001);
+            return (dX > -Geometry.ZeroEps && dX < Geometry.ZeroEps)
+                && (dY > -Geometry.ZeroEps && dY < Geometry.ZeroEps);
         }
 
         public double Norm {
@@ -55,7 +55,7 @@ namespace Geometry {
 
         public double Angle {
             get {
-                if (Math.Abs(dX) < 0.00001 && Math.Abs(dY) < 0.00001) {
+                if (Math.Abs(dX) < Geometry.ZeroEps && Math.Abs(dY) < Geometry.ZeroEps) {
                     return 0.0;
                 }
                 else {

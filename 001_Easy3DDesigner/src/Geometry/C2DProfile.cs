@@ -38,9 +38,7 @@ namespace Geometry
 
         public          Rect            GetBoundRect()
         {
-            Rect        t_Rect      = m_Outline.GetBoundRect();
-            
-            return t_Rect;
+            return m_Outline.GetBoundRect();
         }
 
 // Look among all contours

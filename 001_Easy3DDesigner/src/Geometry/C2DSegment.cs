@@ -194,8 +194,7 @@ namespace Geometry
             double dParam=GetTParamForPoint(Pt);
             if (dParam<=0) return m_Start.Distance(Pt);
             if (dParam>=1) return m_End.Distance(Pt);
-            C2DPoint Ofs=GetPointForTParam(dParam);
-            return Pt.Distance(Ofs);
+            return Pt.Distance(GetPointForTParam(dParam));
        }
 
 
@@ -212,8 +211,7 @@ namespace Geometry
         public override double GetTParamForPoint(C2DPoint Pt)
         {
             C2DPoint Dif=Pt-m_Start;
-            double t=(Dif.dX*m_EndOfs.dX+Dif.dY*m_EndOfs.dY)/(m_EndOfs.dX*m_EndOfs.dX+m_EndOfs.dY*m_EndOfs.dY);
-            return t;
+            return (Dif.dX*m_EndOfs.dX+Dif.dY*m_EndOfs.dY)/(m_EndOfs.dX*m_EndOfs.dX+m_EndOfs.dY*m_EndOfs.dY);
         }
         public override C2DPoint GetPointForTParam(double dT)
         {
@@ -226,7 +224,7 @@ namespace Geometry
         public C2DPoint SolveLineIntersection(C2DLineSegment L2)
         {
             double d=m_EndOfs.dX*L2.m_EndOfs.dY-m_EndOfs.dY*L2.m_EndOfs.dX;
-            if (Math.Abs(d)<1e-5) return null;
+            if (Math.Abs(d)<Geometry.ZeroEps) return null;
             double d1=L2.m_EndOfs.dX*(m_Start.dY-L2.m_Start.dY)-L2.m_EndOfs.dY*(m_Start.dX-L2.m_Start.dX);
             double t=d1/d;
             return m_Start+t*m_EndOfs;
@@ -234,7 +232,7 @@ namespace Geometry
         public Boolean IsIntersecting(C2DLineSegment L2, out double dT, out double dT2)
         {
             double d=m_EndOfs.dX*L2.m_EndOfs.dY-m_EndOfs.dY*L2.m_EndOfs.dX;
-            if (Math.Abs(d)<1e-5) 
+            if (Math.Abs(d)<Geometry.ZeroEps) 
             {
                 dT=Double.NaN;
                 dT2=Double.NaN;
@@ -244,14 +242,14 @@ namespace Geometry
             dT=d1/d;
             C2DPoint Ptn=m_Start+dT*m_EndOfs;
             dT2=L2.GetTParamForPoint(Ptn);
-            return (dT>=-1e-5 && dT<=1.00001 && dT2>=-1e-5 && dT2<=1.00001);
+            return (dT>=-Geometry.ZeroEps && dT<=1.00001 && dT2>=-Geometry.ZeroEps && dT2<=1.00001);
         }
         public override bool DrawWireModel(bool bFirstPt, bool bLastPt)
         {
             if (bFirstPt)
-                OpenGL.OGL.glVertex3f((float)m_Start.fX, (float)m_Start.fY, 0);
+                OpenGL.OGL.glVertex3f(m_Start.fX, m_Start.fY, 0);
             if (bLastPt)
-                OpenGL.OGL.glVertex3f((float)m_End.fX, (float)m_End.fY, 0);
+                OpenGL.OGL.glVertex3f(m_End.fX, m_End.fY, 0);
             return false;
         }
     }

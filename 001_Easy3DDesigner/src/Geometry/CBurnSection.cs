@@ -95,9 +95,7 @@ namespace Geometry
         {
             get
             {
-                CCustom2DContour Contour;
-
-                Contour = m_Parent.m_TopProfile.GetContourByID(m_StartLink.m_TopPt.m_iContourInd);
+                CCustom2DContour Contour = m_Parent.m_TopProfile.GetContourByID(m_StartLink.m_TopPt.m_iContourInd);
 
                 switch (Direction)
                 {
@@ -345,7 +343,7 @@ namespace Geometry
         {
             CCustom2DContour TopContourOfStart;
             CMPtLink Current;
-            int iCurLinkInd, iLastLinkInd, iStartLinkInd;
+            int iCurLinkInd, iLastLinkInd;
             int iOutlineAdjust;
 
             m_RunHints.Clear();

@@ -153,7 +153,7 @@ namespace Geometry
 			for (int j = 0; j < m_MatchPts.Count; j++)
 			{
 				CMatchPoint MPt = m_MatchPts[j];
-				if (MPt.m_ptPos.Distance(NewMatchPt.m_ptPos) < 1E-5)
+				if (MPt.m_ptPos.Distance(NewMatchPt.m_ptPos) < Geometry.ZeroEps)
 				{
 					if (MPt.m_bSystem && !MPt.m_bVisible)
 					{
@@ -182,7 +182,7 @@ namespace Geometry
 					i = j;
 				}
 			}
-			AddedMPt = new CMatchPoint(NewMatchPt); ;
+			AddedMPt = new CMatchPoint(NewMatchPt);
 			m_MatchPts.Insert(i, AddedMPt);
 			for (int j = i; j < m_MatchPts.Count; j++)
 			{
@@ -345,13 +345,13 @@ namespace Geometry
 				iBwd = m_MPtLinks.Count - 1;
 			}
 
-			int iUno = 1;
-			int iOne = -1;
-			while (iUno < m_MPtLinks.Count)
+			int iStepCnt = 1;
+			int iMid = -1;
+			while (iStepCnt < m_MPtLinks.Count)
 			{
 				if (m_MPtLinks[iBwd].m_TopPt.m_iPtInd != m_MPtLinks[iCheckInd].m_TopPt.m_iPtInd)
 				{
-					iOne = iCheckInd;
+					iMid = iCheckInd;
 					break;
 				}
 				iCheckInd++;
@@ -359,18 +359,18 @@ namespace Geometry
 				{
 					iCheckInd = 0;
 				}
-				iUno++;
+				iStepCnt++;
 			}
 
-			if (iOne == -1)
+			if (iMid == -1)
 			{
 				return ELoopOrientation.Any;
 			}
 
 			int iFwd = -1;
-			while (iUno < m_MPtLinks.Count)
+			while (iStepCnt < m_MPtLinks.Count)
 			{
-				if (m_MPtLinks[iOne].m_TopPt.m_iPtInd != m_MPtLinks[iCheckInd].m_TopPt.m_iPtInd)
+				if (m_MPtLinks[iMid].m_TopPt.m_iPtInd != m_MPtLinks[iCheckInd].m_TopPt.m_iPtInd)
 				{
 					iFwd = iCheckInd;
 					break;
@@ -380,7 +380,7 @@ namespace Geometry
 				{
 					iCheckInd = 0;
 				}
-				iUno++;
+				iStepCnt++;
 			}
 
 			if (iFwd == -1)
@@ -390,7 +390,7 @@ namespace Geometry
 
 			int iDirInd = 0;
 
-			if (m_MPtLinks[iOne].m_TopPt.m_iPtInd - m_MPtLinks[iBwd].m_TopPt.m_iPtInd > 0)
+			if (m_MPtLinks[iMid].m_TopPt.m_iPtInd - m_MPtLinks[iBwd].m_TopPt.m_iPtInd > 0)
 			{
 				iDirInd++;
 			}
@@ -399,7 +399,7 @@ namespace Geometry
 				iDirInd--;
 			}
 
-			if (m_MPtLinks[iFwd].m_TopPt.m_iPtInd - m_MPtLinks[iOne].m_TopPt.m_iPtInd > 0)
+			if (m_MPtLinks[iFwd].m_TopPt.m_iPtInd - m_MPtLinks[iMid].m_TopPt.m_iPtInd > 0)
 			{
 				iDirInd++;
 			}
@@ -453,13 +453,13 @@ namespace Geometry
 				iBwd = m_MPtLinks.Count - 1;
 			}
 
-			int iUno = 1;
-			int iOne = -1;
-			while (iUno < m_MPtLinks.Count)
+			int iStepCnt = 1;
+			int iMid = -1;
+			while (iStepCnt < m_MPtLinks.Count)
 			{
 				if (m_MPtLinks[iBwd].m_BotPt.m_iPtInd != m_MPtLinks[iCheckInd].m_BotPt.m_iPtInd)
 				{
-					iOne = iCheckInd;
+					iMid = iCheckInd;
 					break;
 				}
 				iCheckInd++;
@@ -467,18 +467,18 @@ namespace Geometry
 				{
 					iCheckInd = 0;
 				}
-				iUno++;
+				iStepCnt++;
 			}
 
-			if (iOne == -1)
+			if (iMid == -1)
 			{
 				return ELoopOrientation.Any;
 			}
 
 			int iFwd = -1;
-			while (iUno < m_MPtLinks.Count)
+			while (iStepCnt < m_MPtLinks.Count)
 			{
-				if (m_MPtLinks[iOne].m_BotPt.m_iPtInd != m_MPtLinks[iCheckInd].m_BotPt.m_iPtInd)
+				if (m_MPtLinks[iMid].m_BotPt.m_iPtInd != m_MPtLinks[iCheckInd].m_BotPt.m_iPtInd)
 				{
 					iFwd = iCheckInd;
 					break;
@@ -488,7 +488,7 @@ namespace Geometry
 				{
 					iCheckInd = 0;
 				}
-				iUno++;
+				iStepCnt++;
 			}
 
 			if (iFwd == -1)
@@ -498,7 +498,7 @@ namespace Geometry
 
 			int iDirInd = 0;
 
-			if (m_MPtLinks[iOne].m_BotPt.m_iPtInd - m_MPtLinks[iBwd].m_BotPt.m_iPtInd > 0)
+			if (m_MPtLinks[iMid].m_BotPt.m_iPtInd - m_MPtLinks[iBwd].m_BotPt.m_iPtInd > 0)
 			{
 				iDirInd++;
 			}
@@ -507,7 +507,7 @@ namespace Geometry
 				iDirInd--;
 			}
 
-			if (m_MPtLinks[iFwd].m_BotPt.m_iPtInd - m_MPtLinks[iOne].m_BotPt.m_iPtInd > 0)
+			if (m_MPtLinks[iFwd].m_BotPt.m_iPtInd - m_MPtLinks[iMid].m_BotPt.m_iPtInd > 0)
 			{
 				iDirInd++;
 			}
@@ -599,7 +599,7 @@ namespace Geometry
 		public bool IsLinksDstSequenceIncreasing()
 		{
 			int iDecreaseCnt = 0;
-			int uPrevDstInd = m_MPtLinks.Count - 1;
+			int iPrevDstInd = m_MPtLinks.Count - 1;
 
 			if (m_MPtLinks.Count <= 2)
 			{
@@ -608,14 +608,14 @@ namespace Geometry
 
 			for (int j = 0; j < m_MPtLinks.Count; j++)
 			{
-				if (m_MPtLinks[uPrevDstInd].m_BotPt.m_iPtInd > m_MPtLinks[j].m_BotPt.m_iPtInd)
+				if (m_MPtLinks[iPrevDstInd].m_BotPt.m_iPtInd > m_MPtLinks[j].m_BotPt.m_iPtInd)
 				{
 					if (++iDecreaseCnt > 1)
 					{
 						return false;
 					}
 				}
-				uPrevDstInd = j;
+				iPrevDstInd = j;
 			}
 
 			return true;
@@ -675,7 +675,7 @@ namespace Geometry
 			int iStartPos = this.GetLinkCycleStart();
 			
 			int iBeforeEqual, iAfterGreater, m;
-			bool uBeforeFound = false;
+			bool bBeforeFound = false;
 
 			if (m_MPtLinks == null)
 			{
@@ -692,10 +692,10 @@ namespace Geometry
 
 			for (int i = 0; i < m_MPtLinks.Count; i++)
 			{
-				if ((m_MPtLinks[m].m_TopPt.m_iPtInd >= NewLink.m_TopPt.m_iPtInd) && !uBeforeFound)
+				if ((m_MPtLinks[m].m_TopPt.m_iPtInd >= NewLink.m_TopPt.m_iPtInd) && !bBeforeFound)
 				{
 					iBeforeEqual = m;
-					uBeforeFound = true;
+					bBeforeFound = true;
 					if (m_MPtLinks[m].m_TopPt.m_iPtInd > NewLink.m_TopPt.m_iPtInd)
 					{
 						iAfterGreater = m;
@@ -709,7 +709,7 @@ namespace Geometry
 
 				if (m_MPtLinks[m].m_TopPt.m_iPtInd > NewLink.m_TopPt.m_iPtInd)
 				{
-					if (uBeforeFound)
+					if (bBeforeFound)
 					{
 						iAfterGreater = m;
 						break;
@@ -936,7 +936,7 @@ namespace Geometry
 							break;
 					}
 
-					OGL.glCallList((UInt32)(iOGLListID));
+					OGL.glCallList(iOGLListID);
 					OGL.glPopMatrix();
 				}
 			}

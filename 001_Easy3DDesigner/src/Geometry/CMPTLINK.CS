@@ -14,9 +14,9 @@ namespace Geometry {
             m_iBotApproxInd = -1;
         }
 
-        public CMPtLink(CMatchPoint MPt1, CMatchPoint MPt2) {
-            m_TopPt = MPt1;
-            m_BotPt = MPt2;
+        public CMPtLink(CMatchPoint TopMPt, CMatchPoint BotMPt) {
+            m_TopPt = TopMPt;
+            m_BotPt = BotMPt;
             m_BHFwd = null;
             m_BHBack = null;
             m_iTopApproxInd = -1;
@@ -69,10 +69,8 @@ namespace Geometry {
                              0.0f, 0.0f, 0.0f, 1.0f};
             double dDeltaX = (m_TopPt.m_ptPos.dX - m_BotPt.m_ptPos.dX);
             double dDeltaY = (m_TopPt.m_ptPos.dY - m_BotPt.m_ptPos.dY);
-            float fDeltaX = (float)dDeltaX;
-            float fDeltaY = (float)dDeltaY;
-            cylMatrix[8] = fDeltaX;
-            cylMatrix[9] = fDeltaY;
+            cylMatrix[8] = (float)dDeltaX;
+            cylMatrix[9] = (float)dDeltaY;
 
             OGL.glMultMatrixf(cylMatrix);
             OGL.glRotatef((float)(180.0 / Math.PI * ptRodChord.Angle + 90.0), 0.0f, 0.0f, 1.0f);

@@ -99,8 +99,7 @@ namespace Geometry
         {
             // Every branch either sets m_eFlags or leaves it unchanged, so the result depends on
             // the previous value in the states that skip the assignment.
-            Easy3DDesigner.EWorkMode    eMode = EC.eMode;
-            switch (eMode)
+            switch (EC.eMode)
             {
                 case Easy3DDesigner.EWorkMode.DeleteMatchPt:
                     // In this mode every match point can be picked, with no test against the
@@ -303,8 +302,7 @@ namespace Geometry
                 if (dStartA < dEndA)
                     dStartA += 2 * Math.PI;
             }
-            double    dA = dEndA - dStartA;
-            return dA;
+            return dEndA - dStartA;
         }
         //----------------------------------------------------------------------
         public static double GetTriAngle(double dA, double dB, double dC)
@@ -314,8 +312,7 @@ namespace Geometry
             // π/2. A zero side or impossible lengths push dN outside [-1, 1] or make it
             // non-finite, and Math.Acos then returns NaN.
             double  dN = (dA * dA + dB * dB - dC * dC) / (2 * dA * dB);
-            double  dW = Math.Acos(dN);
-            return dW;
+            return Math.Acos(dN);
         }
     }
 }
