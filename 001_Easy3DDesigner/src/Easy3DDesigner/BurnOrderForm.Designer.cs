@@ -17,7 +17,7 @@ namespace Easy3DDesigner
     {
       this.components = new System.ComponentModel.Container();
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(BurnOrderForm));
-      this.Lab01 = new DevExpress.XtraEditors.LabelControl();
+      this.SectionsLab = new DevExpress.XtraEditors.LabelControl();
       this.BurnOrderGridCtrl = new DevExpress.XtraGrid.GridControl();
       this.BurnOrderGridView = new DevExpress.XtraGrid.Views.Grid.GridView();
       this.colSectionName = new DevExpress.XtraGrid.Columns.GridColumn();
@@ -29,13 +29,13 @@ namespace Easy3DDesigner
       ((System.ComponentModel.ISupportInitialize)(this.DirectionColEdit)).BeginInit();
       this.SuspendLayout();
       // 
-      // Lab01
+      // SectionsLab
       // 
-      this.Lab01.Location = new System.Drawing.Point(16, 16);
-      this.Lab01.Name = "Lab01";
-      this.Lab01.Size = new System.Drawing.Size(98, 13);
-      this.Lab01.TabIndex = 38;
-      this.Lab01.Text = "Sections burn order:";
+      this.SectionsLab.Location = new System.Drawing.Point(16, 16);
+      this.SectionsLab.Name = "SectionsLab";
+      this.SectionsLab.Size = new System.Drawing.Size(98, 13);
+      this.SectionsLab.TabIndex = 38;
+      this.SectionsLab.Text = "Sections burn order:";
       // 
       // BurnOrderGridCtrl
       // 
@@ -140,7 +140,7 @@ namespace Easy3DDesigner
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
       this.ClientSize = new System.Drawing.Size(605, 347);
       this.Controls.Add(this.BurnOrderGridCtrl);
-      this.Controls.Add(this.Lab01);
+      this.Controls.Add(this.SectionsLab);
       this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
       this.MaximizeBox = false;
       this.Name = "BurnOrderForm";
@@ -157,7 +157,7 @@ namespace Easy3DDesigner
       this.PerformLayout();
     }
 
-    private DevExpress.XtraEditors.LabelControl Lab01;
+    private DevExpress.XtraEditors.LabelControl SectionsLab;
     private DevExpress.XtraGrid.GridControl BurnOrderGridCtrl;
     private DevExpress.XtraGrid.Views.Grid.GridView BurnOrderGridView;
     private DevExpress.XtraGrid.Columns.GridColumn colSectionName;

@@ -111,7 +111,7 @@ namespace Easy3DDesigner
         DevExpress.XtraGrid.Views.Grid.GridView GridView = GridCtrl.MainView as DevExpress.XtraGrid.Views.Grid.GridView;
         GridHitInfo ghiDst = GridView.CalcHitInfo(GridCtrl.PointToClient(new Point(e.X, e.Y)));
 
-        if ((ghiDst.InRow && ghiDst.RowHandle != ghiSrc.RowHandle && ghiDst.RowHandle != DevExpress.XtraGrid.GridControl.NewItemRowHandle) || ghiDst.HitTest == DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitTest.EmptyRow)
+        if ((ghiDst.InRow && ghiDst.RowHandle != ghiSrc.RowHandle && ghiDst.RowHandle != DevExpress.XtraGrid.GridControl.NewItemRowHandle) || ghiDst.HitTest == GridHitTest.EmptyRow)
           e.Effect = DragDropEffects.Move;
         else
           e.Effect = DragDropEffects.None;
@@ -120,14 +120,12 @@ namespace Easy3DDesigner
 
     private void BurnOrderGridCtrl_DragDrop(object sender, DragEventArgs e)
     {
-      DevExpress.XtraGrid.GridControl GridCtrl = BurnOrderGridCtrl as DevExpress.XtraGrid.GridControl;
+      DevExpress.XtraGrid.GridControl GridCtrl = BurnOrderGridCtrl;
       DevExpress.XtraGrid.Views.Grid.GridView GridView = GridCtrl.MainView as DevExpress.XtraGrid.Views.Grid.GridView;
       GridHitInfo ghiSrc = e.Data.GetData(typeof(GridHitInfo)) as GridHitInfo;
       GridHitInfo ghiDst = GridView.CalcHitInfo(GridCtrl.PointToClient(new Point(e.X, e.Y)));
 
-      int iSrcR = ghiSrc.RowHandle;
-      int iDstR = ghiDst.RowHandle;
-      MoveRow(iSrcR, iDstR);
+      MoveRow(ghiSrc.RowHandle, ghiDst.RowHandle);
       m_Wpc.GenGCode();
     }
   }

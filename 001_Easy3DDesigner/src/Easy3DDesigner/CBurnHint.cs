@@ -64,7 +64,7 @@ namespace Easy3DDesigner {
         public double GetRayLength(C2DPoint ptTop, C2DPoint ptBot) {
             C2DPoint Diff = ptTop - ptBot;
             double RelLength2 = Diff.dX * Diff.dX + Diff.dY * Diff.dY;
-            return System.Math.Sqrt(RelLength2 + Thick*Thick);
+            return Math.Sqrt(RelLength2 + Thick*Thick);
         }
         //-------------------------------------------------------------------------------
         public double Thick {
@@ -93,13 +93,13 @@ namespace Easy3DDesigner {
             } 
         }
         //-------------------------------------------------------------------------------
-        public virtual void SetThickness2(double dThick) {
+        public virtual void SetThickness(double dThick) {
         }
         //-------------------------------------------------------------------------------
         public static EWRRResult SaveEndMark(BinaryWriter W) {
             W.Write(int.MinValue);
             W.Write(int.MinValue);
-            W.Write((int)0);
+            W.Write((int)EBurnHintType.Unknown);
             return EWRRResult.OK;
         }
         //-------------------------------------------------------------------------------
@@ -120,7 +120,7 @@ namespace Easy3DDesigner {
         public EWRRResult SaveRays(BinaryWriter W, ESectionOri Ori) {
             List<C2DSegment> TopSegs, BotSegs;
             C2DSegment TopS, BotS;
-            CDataSezPrvku Seg = new CDataSezPrvku();
+            CDataSezPrvku Record = new CDataSezPrvku();
 
             if (!IsSectionTerminator() && Ori == ESectionOri.Opposite) {
                 C2DContour TopR = new C2DContour(new C2DContour(TopApprox));
@@ -135,27 +135,27 @@ namespace Easy3DDesigner {
             }
 
             //...iThickens
-            Seg.wr[4] = Thick;
+            Record.wr[4] = Thick;
             //...rays
             for (int i=0; i<TopSegs.Count; i++) {
                 TopS = TopSegs[i];
                 BotS = BotSegs[i];
 
-                Seg.wr[0] = TopS.StartPt.dX;
-                Seg.wr[1] = TopS.StartPt.dY;
-                Seg.wr[2] = BotS.StartPt.dX;
-                Seg.wr[3] = BotS.StartPt.dY;
-                Seg.Write(W);
+                Record.wr[0] = TopS.StartPt.dX;
+                Record.wr[1] = TopS.StartPt.dY;
+                Record.wr[2] = BotS.StartPt.dX;
+                Record.wr[3] = BotS.StartPt.dY;
+                Record.Write(W);
             }
             //...final point
             if (TopSegs.Count > 0) {
                 TopS = TopSegs.Last();
                 BotS = BotSegs.Last();
-                Seg.wr[0] = TopS.EndPt.dX;
-                Seg.wr[1] = TopS.EndPt.dY;
-                Seg.wr[2] = BotS.EndPt.dX;
-                Seg.wr[3] = BotS.EndPt.dY;
-                Seg.Write(W);
+                Record.wr[0] = TopS.EndPt.dX;
+                Record.wr[1] = TopS.EndPt.dY;
+                Record.wr[2] = BotS.EndPt.dX;
+                Record.wr[3] = BotS.EndPt.dY;
+                Record.Write(W);
             }
 
             return EWRRResult.OK;
@@ -170,7 +170,7 @@ namespace Easy3DDesigner {
             iLinkInd = R.ReadInt32();
             iType = R.ReadInt32();
 
-            if (iType == 0 && iTopC == int.MinValue 
+            if (iType == (int)EBurnHintType.Unknown && iTopC == int.MinValue 
                            && iLinkInd == int.MinValue) {
                 return new CBurnHint(Wpc);		// EndSectionMark
             }
@@ -290,15 +290,15 @@ namespace Easy3DDesigner {
             double dTopRayLen;
 
             float[] clArrayStart = new float[] {
-                ((float)clStart.R)/255.0f, 
-                ((float)clStart.G)/255.0f, 
-                ((float)clStart.B)/255.0f, 
-                ((float)clStart.A)/255.0f };
+                clStart.R/255.0f, 
+                clStart.G/255.0f, 
+                clStart.B/255.0f, 
+                clStart.A/255.0f };
             float[] clArrayEnd = new float[] {
-                ((float)clEnd.R)/255.0f, 
-                ((float)clEnd.G)/255.0f, 
-                ((float)clEnd.B)/255.0f, 
-                ((float)clEnd.A)/255.0f };
+                clEnd.R/255.0f, 
+                clEnd.G/255.0f, 
+                clEnd.B/255.0f, 
+                clEnd.A/255.0f };
 
             //...Color
             float[] clStartTmp = new float[4] { 0,0,0,0 };
@@ -348,21 +348,21 @@ namespace Easy3DDesigner {
                     Normal = N2.VectorProduct(M1);
                     OGL.glColor4f(clStartTmp[0], clStartTmp[1], clStartTmp[2], clStartTmp[3]);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s1.EndPt.fX, (float)s1.EndPt.fY, (float)dZ1);
+                    OGL.glVertex3f(s1.EndPt.fX, s1.EndPt.fY, (float)dZ1);
 
                     Normal = M1.VectorProduct(N1);
                     OGL.glColor4f(clPrevious[0], clPrevious[1], clPrevious[2], clPrevious[3]);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s1.StartPt.fX, (float)s1.StartPt.fY, (float)dZ1);
+                    OGL.glVertex3f(s1.StartPt.fX, s1.StartPt.fY, (float)dZ1);
 
                     Normal = N1.VectorProduct(M2);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s2.StartPt.fX, (float)s2.StartPt.fY, (float)dZ2);
+                    OGL.glVertex3f(s2.StartPt.fX, s2.StartPt.fY, (float)dZ2);
 
                     Normal = M2.VectorProduct(N2);
                     OGL.glColor4f(clStartTmp[0], clStartTmp[1], clStartTmp[2], clStartTmp[3]);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s2.EndPt.fX, (float)s2.EndPt.fY, (float)dZ2);
+                    OGL.glVertex3f(s2.EndPt.fX, s2.EndPt.fY, (float)dZ2);
                }
             OGL.glEnd();
         }
@@ -375,15 +375,15 @@ namespace Easy3DDesigner {
             double dTopRayLen;
 
             float[] clArrayStart = new float[] {
-                ((float)clStart.R)/255.0f, 
-                ((float)clStart.G)/255.0f, 
-                ((float)clStart.B)/255.0f, 
-                ((float)clStart.A)/255.0f };
+                clStart.R/255.0f, 
+                clStart.G/255.0f, 
+                clStart.B/255.0f, 
+                clStart.A/255.0f };
             float[] clArrayEnd = new float[] {
-                ((float)clEnd.R)/255.0f, 
-                ((float)clEnd.G)/255.0f, 
-                ((float)clEnd.B)/255.0f, 
-                ((float)clEnd.A)/255.0f };
+                clEnd.R/255.0f, 
+                clEnd.G/255.0f, 
+                clEnd.B/255.0f, 
+                clEnd.A/255.0f };
 
             //...Color
             float[] clStartTmp = new float[4] { 0,0,0,0 };
@@ -430,17 +430,17 @@ namespace Easy3DDesigner {
                     Normal = N2.VectorProduct(M1);
                     OGL.glColor4f(clStartTmp[0],clStartTmp[1],clStartTmp[2],clStartTmp[3]);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s1.EndPt.fX, (float)s1.EndPt.fY, (float)dZ1);
+                    OGL.glVertex3f(s1.EndPt.fX, s1.EndPt.fY, (float)dZ1);
 
                     Normal = M1.VectorProduct(N1);
                     OGL.glColor4f(clPrevious[0],clPrevious[1],clPrevious[2],clPrevious[3]);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s1.StartPt.fX, (float)s1.StartPt.fY, (float)dZ1);
+                    OGL.glVertex3f(s1.StartPt.fX, s1.StartPt.fY, (float)dZ1);
 
                     Normal = N1.VectorProduct(N2);
                     OGL.glColor4f(clStartTmp[0],clStartTmp[1],clStartTmp[2],clStartTmp[3]);
                     OGL.glNormal3f(Normal.fX, Normal.fY, Normal.fZ);
-                    OGL.glVertex3f((float)s2.StartPt.fX, (float)s2.StartPt.fY, (float)dZ2);
+                    OGL.glVertex3f(s2.StartPt.fX, s2.StartPt.fY, (float)dZ2);
 
                    }
                OGL.glEnd();

@@ -96,16 +96,16 @@ namespace Easy3DDesigner
 			        {
 				        BinaryReader R = new BinaryReader(F, Encoding.ASCII);
 				        // file fejléce
-				        UInt16 w1    = R.ReadUInt16(); // ='W3'
-				        byte vmajor1 = R.ReadByte();   // 2
-				        byte vminor1 = R.ReadByte();   // 2
+				        UInt16 wSignature = R.ReadUInt16(); // ='W3'
+				        byte vMajor = R.ReadByte();   // 2
+				        byte vMinor = R.ReadByte();   // 2
 				        for (int i=0; i<4; i++)
 					        R.ReadByte();              // foglalt mezk
-				        if ( w1 != 'W' + (((UInt16)'3') << 8) )
+				        if ( wSignature != 'W' + ('3' << 8) )
 					        return EWRRResult.InvalidFileFormat;
 						LoadWorkpieceInfo(R);
 						LoadViewSettings(R);
-				        Int16 fileversion = (Int16)(((Int16)vmajor1 << 8) + vminor1);
+				        Int16 fileversion = (Int16)((vMajor << 8) + vMinor);
 				        switch (fileversion)
 				        {
                             case 0x0100: result = LoadV1_00(R); GenBurnOrder(); break;
@@ -190,16 +190,14 @@ namespace Easy3DDesigner
 		}
 		private EWRRResult	SaveViewSettings(BinaryWriter W)
 		{
-			EWRRResult	eResult = EWRRResult.OK;
-			eResult = m_TopHnd.SaveSettings(W);
+			EWRRResult	eResult = m_TopHnd.SaveSettings(W);
 			eResult = m_BotHnd.SaveSettings(W);
 			eResult = m_PerspHnd.SaveSettings(W);
 			return eResult;
 		}
 		private EWRRResult	LoadViewSettings(BinaryReader R)
 		{
-			EWRRResult	eResult = EWRRResult.OK;
-			eResult = m_TopHnd.LoadSettings(R);
+			EWRRResult	eResult = m_TopHnd.LoadSettings(R);
 			eResult = m_BotHnd.LoadSettings(R);
 			eResult = m_PerspHnd.LoadSettings(R);
 			return eResult;
@@ -228,7 +226,7 @@ namespace Easy3DDesigner
 			// EOF flag
 			W.Write(int.MinValue);
 			W.Write(int.MinValue);
-			W.Write((int)0);
+			W.Write(0);
 			return EWRRResult.OK;
 		}
 		private EWRRResult	LoadLinks(BinaryReader R)
@@ -265,8 +263,7 @@ namespace Easy3DDesigner
 							BotMPt = null;
 						if (TopMPt != null && BotMPt != null)
 						{
-							CMPtLink		L1 = new CMPtLink(TopMPt, BotMPt);
-							TopC.m_MPtLinks.Add(L1);
+							TopC.m_MPtLinks.Add(new CMPtLink(TopMPt, BotMPt));
 						}
 					}
 				}
@@ -299,8 +296,7 @@ namespace Easy3DDesigner
 			while (true)
 			{
 				int		 iContInd, iLinkInd;
-				CBurnHint	Hint;
-				Hint = CBurnHint.CreateFromStream(R, this, out iContInd, out iLinkInd);
+				CBurnHint	Hint = CBurnHint.CreateFromStream(R, this, out iContInd, out iLinkInd);
 				if (Hint == null)
 				{
 					return EWRRResult.InvalidFileFormat;
@@ -511,9 +507,9 @@ namespace Easy3DDesigner
 		{
 			CCustom2DContour		Cnt;
 			if (MPt.m_iProfID == 0)
-				Cnt = m_TopProfile.GetContourByID(MPt.m_iContourInd) as CCustom2DContour;
+				Cnt = m_TopProfile.GetContourByID(MPt.m_iContourInd);
 			else
-				Cnt = m_BotProfile.GetContourByID(MPt.m_iContourInd) as CCustom2DContour;
+				Cnt = m_BotProfile.GetContourByID(MPt.m_iContourInd);
 			if (Cnt == null)
 				return false;
 			return Cnt.IsMatchPointLinked(MPt.m_iPtInd);
@@ -525,28 +521,28 @@ namespace Easy3DDesigner
 		}
 		public void	RemoveLinksForMatchPt(CMatchPoint MPt)
 		{
-			CCustom2DContour	Prof1, Prof2;
+			CCustom2DContour	TopC, BotC;
 			int					i;
 			CSelector			Sel = new CSelector();
 			// A HIT WAS FOUND. THERE ARE TWO CASES: WHETHER THE CURRENTLY HIT MATCH PT IN THE TOP OR BOT PROFILE
 			if (MPt.m_iProfID == 0)
 			{
-				Prof1 = m_TopProfile.GetContourByID(MPt.m_iContourInd);		// top contour, same as hit contour
-				i = Prof1.GetLinkContourID();
-					Prof2 = m_BotProfile.GetContourByID(i);
-				if (Prof1 != null && Prof2 != null)
+				TopC = m_TopProfile.GetContourByID(MPt.m_iContourInd);		// top contour, same as hit contour
+				i = TopC.GetLinkContourID();
+					BotC = m_BotProfile.GetContourByID(i);
+				if (TopC != null && BotC != null)
 				{
-						Prof1.ListLinksFrom(MPt.m_iPtInd, Sel);
+						TopC.ListLinksFrom(MPt.m_iPtInd, Sel);
 				}
 			}
 			else
 			{
-				Prof2 = m_BotProfile.GetContourByID(MPt.m_iContourInd);		// bot contour, same as hit contour
-				i = Prof2.GetLinkContourID();
-					Prof1 = m_TopProfile.GetContourByID(i);
-				if (Prof1 != null && Prof2 != null)
+				BotC = m_BotProfile.GetContourByID(MPt.m_iContourInd);		// bot contour, same as hit contour
+				i = BotC.GetLinkContourID();
+					TopC = m_TopProfile.GetContourByID(i);
+				if (TopC != null && BotC != null)
 				{
-						Prof2.ListLinksTo(MPt.m_iPtInd, Sel);
+						BotC.ListLinksTo(MPt.m_iPtInd, Sel);
 				}
 			}
 			foreach (CSelectRec SelR in Sel.m_SelList)
@@ -568,12 +564,12 @@ namespace Easy3DDesigner
 					if (SectList[0].m_StartLink == SelR.m_Link || SectList[0].m_EndLink == SelR.m_Link)
 						iAutoSectToRemove = m_BurnOrder.IndexOf(SectList[0]);
 				}
-                Prof1.m_MPtLinks.Remove(SelR.m_Link);
+                TopC.m_MPtLinks.Remove(SelR.m_Link);
 				if (iAutoSectToRemove >= 0)
 				{
-					Prof1 = m_TopProfile.GetContourByID(SelR.m_Link.m_TopPt.m_iContourInd);
+					TopC = m_TopProfile.GetContourByID(SelR.m_Link.m_TopPt.m_iContourInd);
 					m_BurnOrder.RemoveAt(iAutoSectToRemove);
-					GenDefaultBurnSections(Prof1, iAutoSectToRemove);
+					GenDefaultBurnSections(TopC, iAutoSectToRemove);
 				}
 			}
 		}
@@ -903,8 +899,7 @@ namespace Easy3DDesigner
 		public int GetAttachedBurnHintCount(CMatchPoint MPt)
 		{
 			CSelector	Sel  = new CSelector();
-			int			iNum = GenExistingHintSelectionList(MPt, Sel);
-			return iNum;
+			return GenExistingHintSelectionList(MPt, Sel);
 		}
 		public void	AddBurnOffHint(CSelectRec Place, CEditContext EC)
 		{

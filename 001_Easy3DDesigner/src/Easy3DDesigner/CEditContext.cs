@@ -1,3 +1,4 @@
+using System;
 using DevExpress.XtraBars;
 using Geometry;
 using System.Drawing;
@@ -50,7 +51,7 @@ namespace Easy3DDesigner
             m_BHTemplTrackIn            = new CTraceInHint(ModelWpc);
             m_BHTemplTrackIn.m_ptTangent.Assign(1, 0);
             t_Pt                        = m_BHTemplTrackIn.m_ptTangent.Duplicate();
-            t_Pt.Rotate(-2.6179938779914944);   // -150 deg
+            t_Pt.Rotate(-150.0 * Math.PI / 180.0);
             t_Pt.Scale(20.0 / t_Pt.Norm);
             m_BHTemplTrackIn.m_ptTopEnd = t_Pt;
             m_BHTemplTrackIn.m_ptBotEnd = t_Pt.Duplicate();
@@ -58,7 +59,7 @@ namespace Easy3DDesigner
             m_BHTemplTrackOut           = new CTraceOutHint(ModelWpc);
             m_BHTemplTrackOut.m_ptTangent.Assign(1, 0);
             t_Pt                        = m_BHTemplTrackOut.m_ptTangent.Duplicate();
-            t_Pt.Rotate(-0.5235987755982988);   // -30 deg
+            t_Pt.Rotate(-30.0 * Math.PI / 180.0);
             t_Pt.Scale(20.0 / t_Pt.Norm);
             m_BHTemplTrackOut.m_ptTopEnd = t_Pt;
             m_BHTemplTrackOut.m_ptBotEnd = t_Pt.Duplicate();

@@ -129,22 +129,22 @@ namespace Easy3DDesigner {
         }
         //-------------------------------------------------------------------------------
         public override C2DPoint GetEditPtCoord(int iEditPt) {
-            if ((iEditPt & CBurnHint.ItemIDFlg) == 0) {
-                if ((iEditPt & CBurnHint.TopLayerFlg) != 0)
+            if ((iEditPt & ItemIDFlg) == 0) {
+                if ((iEditPt & TopLayerFlg) != 0)
                     return m_ptTopPos + m_TopLoop[1];
-                if ((iEditPt & CBurnHint.BotLayerFlg) != 0)
+                if ((iEditPt & BotLayerFlg) != 0)
                     return m_ptBotPos + m_BotLoop[1];
             }
             return base.GetEditPtCoord(iEditPt);
         }
         //-------------------------------------------------------------------------------
         public override bool MoveEditPtTo(int iEditPt, C2DPoint ptNew) {
-            if ((iEditPt & CBurnHint.ItemIDFlg) != 0)
+            if ((iEditPt & ItemIDFlg) != 0)
                 return false;
             C2DPoint Pos;
-            if ((iEditPt & CBurnHint.TopLayerFlg) != 0)
+            if ((iEditPt & TopLayerFlg) != 0)
                 Pos = m_ptTopPos;
-            else if ((iEditPt & CBurnHint.BotLayerFlg) != 0)
+            else if ((iEditPt & BotLayerFlg) != 0)
                 Pos = m_ptBotPos;
             else
                 return false;

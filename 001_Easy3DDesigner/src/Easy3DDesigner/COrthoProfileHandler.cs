@@ -142,13 +142,13 @@ namespace Easy3DDesigner
 				m_Ctrl.ReInitializeOpenGL();
 		}
 
-		void OnOGLPan_MouseEnter(object sender, System.EventArgs e)
+		void OnOGLPan_MouseEnter(object sender, EventArgs e)
 		{
 			m_bMouseOver = true;
 			m_P.m_Parent.Invalidate();
 		}
 
-		void OnOGLPan_MouseLeave(object sender, System.EventArgs e)
+		void OnOGLPan_MouseLeave(object sender, EventArgs e)
 		{
 			m_bMouseOver = false;
 			if (m_P.m_SuggestMatchPt != null)
@@ -168,10 +168,10 @@ namespace Easy3DDesigner
 
 		void HandlePanDrag(Point ptDragPos)
 		{
-			int		dX = ptDragPos.X - m_ptBtnDown.X;
-			int		dY = ptDragPos.Y - m_ptBtnDown.Y;
-			m_ptViewCenter.dX = m_ptOrigViewCenter.dX - dX * m_dScale;
-			m_ptViewCenter.dY = m_ptOrigViewCenter.dY + dY * m_dScale;
+			int		iOffsetX = ptDragPos.X - m_ptBtnDown.X;
+			int		iOffsetY = ptDragPos.Y - m_ptBtnDown.Y;
+			m_ptViewCenter.dX = m_ptOrigViewCenter.dX - iOffsetX * m_dScale;
+			m_ptViewCenter.dY = m_ptOrigViewCenter.dY + iOffsetY * m_dScale;
 		}
 
 		void OnOGLPan_MouseDown(object sender, MouseEventArgs e)
@@ -738,8 +738,7 @@ namespace Easy3DDesigner
 
 		void OnMouseMove_EditBurnHintPtDrag(Point Pt)
 		{
-			C2DPoint RWPt = ToRealWorldCoord(Pt);
-			m_ptDragEnd = RWPt;
+			m_ptDragEnd = ToRealWorldCoord(Pt);
 			m_EC.SelBurnHint.MoveEditPtTo(m_EC.SelBurnHint.m_iSelItem, m_ptDragEnd);
 			m_Ctrl.Invalidate();
 			m_EC.siStatus.Caption = m_EC.SelBurnHint.GetStatusText();
@@ -834,8 +833,7 @@ namespace Easy3DDesigner
 
 		void OnOGLPan_KeyPress(Object sender, KeyPressEventArgs e)
 		{
-			char c = e.KeyChar;
-			switch (c)
+			switch (e.KeyChar)
 			{
 				case (char)27:
 					CancelOpenOp();
@@ -954,13 +952,13 @@ namespace Easy3DDesigner
 
 		void OnOGLPan_InitializeOpenGL(Object sender, EventArgs e)
 		{
-			OpenGL.OGL.glMatrixMode(OGL.GL_PROJECTION);
-			OpenGL.OGL.glLoadIdentity();
-			OpenGL.OGL.glOrtho(m_ptViewCenter.dX - 0.5 * m_dScale * m_Ctrl.Width,
+			OGL.glMatrixMode(OGL.GL_PROJECTION);
+			OGL.glLoadIdentity();
+			OGL.glOrtho(m_ptViewCenter.dX - 0.5 * m_dScale * m_Ctrl.Width,
 				m_ptViewCenter.dX + 0.5 * m_dScale * m_Ctrl.Width,
 				m_ptViewCenter.dY - 0.5 * m_dScale * m_Ctrl.Height,
 				m_ptViewCenter.dY + 0.5 * m_dScale * m_Ctrl.Height, -100.0, 100.0);
-			OpenGL.OGL.glClearColor(m_Ctrl.BackColor.R / 255f, m_Ctrl.BackColor.G / 255f, m_Ctrl.BackColor.B / 255f, 0f);
+			OGL.glClearColor(m_Ctrl.BackColor.R / 255f, m_Ctrl.BackColor.G / 255f, m_Ctrl.BackColor.B / 255f, 0f);
 			OGL.glClearDepth(100.0);
 			OGL.glEnable(OGL.GL_DEPTH_TEST);
 			OGL.glViewport(0, 0, m_Ctrl.Width, m_Ctrl.Height);
@@ -1007,7 +1005,7 @@ namespace Easy3DDesigner
 				C2DPoint Delta = m_ptDragEnd - m_ptRefOrigin;
 				OGL.glColor4f(1.0f, 0.2f, 0.2f, 0.7f);
 				OGL.glPushMatrix();
-				OGL.glTranslatef((float)Delta.fX, (float)Delta.fY, 2.0f);
+				OGL.glTranslatef(Delta.fX, Delta.fY, 2.0f);
 				m_P.DrawOrthoModel();
 				OGL.glPopMatrix();
 			}
@@ -1020,7 +1018,7 @@ namespace Easy3DDesigner
 				OGL.glPopMatrix();
 				// vykresli refernecni bod
 				OGL.glPushMatrix();
-				OGL.glTranslatef((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 11.0f);
+				OGL.glTranslatef(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 11.0f);
 				OGL.glScaled(m_dScale, m_dScale, m_dScale);
 				OGL.glCallList(m_iMoveMarkLID);
 				OGL.glPopMatrix();
@@ -1028,7 +1026,7 @@ namespace Easy3DDesigner
 				{
 					// vykresli cilovy bod
 					OGL.glPushMatrix();
-					OGL.glTranslatef((float)m_ptDragEnd.fX, (float)m_ptDragEnd.fY, 11.0f);
+					OGL.glTranslatef(m_ptDragEnd.fX, m_ptDragEnd.fY, 11.0f);
 					OGL.glScaled(m_dScale, m_dScale, m_dScale);
 					OGL.glCallList(m_iMoveMarkLID);
 					OGL.glPopMatrix();
@@ -1038,8 +1036,8 @@ namespace Easy3DDesigner
 					OGL.glHint(OGL.GL_LINE_SMOOTH_HINT, OGL.GL_NICEST);
 					OGL.glColor4f(1.0f, 0.2f, 0.2f, 0.9f);
 					OGL.glBegin(OGL.GL_LINES);
-					OGL.glVertex3f((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 11.0f);
-					OGL.glVertex3f((float)m_ptDragEnd.fX, (float)m_ptDragEnd.fY, 11.0f);
+					OGL.glVertex3f(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 11.0f);
+					OGL.glVertex3f(m_ptDragEnd.fX, m_ptDragEnd.fY, 11.0f);
 					OGL.glEnd();
 					OGL.glDisable(OGL.GL_LINE_SMOOTH);
 				}
@@ -1054,9 +1052,9 @@ namespace Easy3DDesigner
 				// vykresli jiny obrys profilu
 				OGL.glColor4f(1.0f, 0.2f, 0.2f, 0.7f);
 				OGL.glPushMatrix();
-				OGL.glTranslatef((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 2.0f);
+				OGL.glTranslatef(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 2.0f);
 				OGL.glRotatef((float)dRotAngle, 0f, 0f, 1.0f);
-				OGL.glTranslatef(-(float)m_ptRefOrigin.fX, -(float)m_ptRefOrigin.fY, 2.0f);
+				OGL.glTranslatef(-m_ptRefOrigin.fX, -m_ptRefOrigin.fY, 2.0f);
 				m_P.DrawOrthoModel();
 				OGL.glPopMatrix();
 			}
@@ -1069,7 +1067,7 @@ namespace Easy3DDesigner
 				OGL.glPopMatrix();
 				// vykresli refernecni bod
 				OGL.glPushMatrix();
-				OGL.glTranslatef((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 11.0f);
+				OGL.glTranslatef(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 11.0f);
 				OGL.glScaled(m_dScale, m_dScale, m_dScale);
 				OGL.glCallList(m_iMoveMarkLID);
 				OGL.glPopMatrix();
@@ -1081,9 +1079,9 @@ namespace Easy3DDesigner
 					OGL.glHint(OGL.GL_LINE_SMOOTH_HINT, OGL.GL_NICEST);
 					OGL.glColor4f(1.0f, 0.2f, 0.2f, 0.9f);
 					OGL.glBegin(OGL.GL_LINES);
-					OGL.glVertex3f((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 11.0f);
-					OGL.glVertex3f(m_ptRefOrigin.fX + (float)(100.0 * m_dScale), (float)m_ptRefOrigin.fY, 11.0f);
-					OGL.glVertex3f((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 11.0f);
+					OGL.glVertex3f(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 11.0f);
+					OGL.glVertex3f(m_ptRefOrigin.fX + (float)(100.0 * m_dScale), m_ptRefOrigin.fY, 11.0f);
+					OGL.glVertex3f(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 11.0f);
 					OGL.glVertex3f(m_ptRefOrigin.fX + (float)(100.0 * m_dScale * Math.Cos(m_dRotAngle)),
 						m_ptRefOrigin.fY + (float)(100.0 * m_dScale * Math.Sin(m_dRotAngle)), 11.0f);
 					OGL.glEnd();
@@ -1091,7 +1089,7 @@ namespace Easy3DDesigner
 					OGL.glDisable(OGL.GL_POLYGON_SMOOTH);
 					// vykresli kruh vyznacujici uhel
 					OGL.glColor4f(1.0f, 0.2f, 0.2f, 0.5f);
-					OGLH.glhCircSection((float)m_ptRefOrigin.fX, (float)m_ptRefOrigin.fY, 11.0f, (float)(70.0f * m_dScale), 
+					OGLH.glhCircSection(m_ptRefOrigin.fX, m_ptRefOrigin.fY, 11.0f, (float)(70.0f * m_dScale), 
 						0f, (float)dRotAngle, (int)Math.Floor(Math.Abs(dRotAngle) / 10.0) + 1);
 					OGL.glEnable(OGL.GL_POLYGON_SMOOTH);
 				}
@@ -1104,7 +1102,7 @@ namespace Easy3DDesigner
 				m_DownBtn == MouseButtons.Left)
 			{
 				OGL.glPushMatrix();
-				OGL.glTranslatef((float)m_ptDragEnd.fX, (float)m_ptDragEnd.fY, 11.0f);
+				OGL.glTranslatef(m_ptDragEnd.fX, m_ptDragEnd.fY, 11.0f);
 				OGL.glScaled(m_dScale, m_dScale, m_dScale);
 				OGL.glCallList(m_iMoveMarkLID);
 				OGL.glPopMatrix();
@@ -1122,8 +1120,8 @@ namespace Easy3DDesigner
 		void OnOGLPan_OpenGLDraw(Object sender, PaintEventArgs e)
 		{
 			// draws the scene
-			OpenGL.OGL.glClear(OpenGL.OGL.GL_COLOR_BUFFER_BIT | OpenGL.OGL.GL_DEPTH_BUFFER_BIT);
-			OpenGL.OGL.glMatrixMode(OpenGL.OGL.GL_MODELVIEW);
+			OGL.glClear(OGL.GL_COLOR_BUFFER_BIT | OGL.GL_DEPTH_BUFFER_BIT);
+			OGL.glMatrixMode(OGL.GL_MODELVIEW);
 			OGL.glLoadIdentity();
 
 			DrawCoordinateGrid();
@@ -1189,24 +1187,24 @@ namespace Easy3DDesigner
 
 						// vykresleni matchpointu
 						OGL.glPushMatrix();
-						OGL.glTranslatef((float)m_P.m_SuggestMatchPt.m_ptPos.fX,
-							(float)m_P.m_SuggestMatchPt.m_ptPos.fY, 20f);
+						OGL.glTranslatef(m_P.m_SuggestMatchPt.m_ptPos.fX,
+							m_P.m_SuggestMatchPt.m_ptPos.fY, 20f);
 						OGL.glScaled(1.5 * m_dScale, 1.5 * m_dScale, 1.0);
 						OGL.glCallList(m_iMatchPtMarkLID);
 						OGL.glPopMatrix();
 						break;
 					case EWorkMode.DeleteMatchPt:
 						OGL.glPushMatrix();
-						OGL.glTranslatef((float)m_P.m_SuggestMatchPt.m_ptPos.fX,
-							(float)m_P.m_SuggestMatchPt.m_ptPos.fY, 20f);
+						OGL.glTranslatef(m_P.m_SuggestMatchPt.m_ptPos.fX,
+							m_P.m_SuggestMatchPt.m_ptPos.fY, 20f);
 						OGL.glScaled(3.0 * m_dScale, 3.0 * m_dScale, 1.0);
 						OGL.glCallList(m_iDelMatchPtMarkLID);
 						OGL.glPopMatrix();
 						break;
 					case EWorkMode.DeleteLink:
 						OGL.glPushMatrix();
-						OGL.glTranslatef((float)m_P.m_SuggestMatchPt.m_ptPos.fX,
-							(float)m_P.m_SuggestMatchPt.m_ptPos.fY, 20f);
+						OGL.glTranslatef(m_P.m_SuggestMatchPt.m_ptPos.fX,
+							m_P.m_SuggestMatchPt.m_ptPos.fY, 20f);
 						OGL.glScaled(3.0 * m_dScale, 3.0 * m_dScale, 1.0);
 						OGL.glCallList(m_iDelMatchPtMarkLID);
 						OGL.glPopMatrix();

@@ -346,17 +346,17 @@ namespace Easy3DDesigner
             //////////////////////
             // Маркер реперной точки
             m_iMatchPtMarkLID = OpenGL.OGL.glGenLists(1);
-            OpenGL.OGL.glNewList(m_iMatchPtMarkLID, (uint)OpenGL.OGLConstants.GL_COMPILE);
+            OpenGL.OGL.glNewList(m_iMatchPtMarkLID, OpenGL.OGLConstants.GL_COMPILE);
             OpenGL.OGL.glPushMatrix();
-            OpenGL.OGL.glRotatef((float)-90, 1, 0, 0);
+            OpenGL.OGL.glRotatef(-90, 1, 0, 0);
             OpenGL.OGLH.glhCone(0, -6f, 0, 2, 6, 8);
             OpenGL.OGL.glPopMatrix();
             OpenGL.OGL.glEndList();
 
             m_iDelMatchPtMarkLID = OpenGL.OGL.glGenLists(1);
-            OpenGL.OGL.glNewList(m_iDelMatchPtMarkLID, (uint)OpenGL.OGLConstants.GL_COMPILE);
-            OpenGL.OGL.glDisable((uint)OpenGL.OGLConstants.GL_POLYGON_SMOOTH);
-            OpenGL.OGL.glBegin((uint)OpenGL.OGLConstants.GL_POLYGON);
+            OpenGL.OGL.glNewList(m_iDelMatchPtMarkLID, OpenGL.OGLConstants.GL_COMPILE);
+            OpenGL.OGL.glDisable(OpenGL.OGLConstants.GL_POLYGON_SMOOTH);
+            OpenGL.OGL.glBegin(OpenGL.OGLConstants.GL_POLYGON);
             OpenGL.OGL.glColor4f(1, 0.2f, 0.2f, 0.9f);
             OpenGL.OGL.glVertex3f(1, 0, 0);
             OpenGL.OGL.glVertex3f(3, 2, 0);
@@ -375,7 +375,7 @@ namespace Easy3DDesigner
             OpenGL.OGL.glVertex3f(3, -3, 0);
             OpenGL.OGL.glVertex3f(3, -2, 0);
             OpenGL.OGL.glEnd();
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_POLYGON_SMOOTH);
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_POLYGON_SMOOTH);
             OpenGL.OGL.glEndList();
         }
 
@@ -408,24 +408,22 @@ namespace Easy3DDesigner
 
         private void InitializeOpenGL(object sender, EventArgs e)
         {
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_DEPTH_TEST);       // Enable the smart depth calculation
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_DEPTH_TEST);       // Enable the smart depth calculation
             OpenGL.OGL.glClearDepth(100);
 
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_COLOR_MATERIAL);
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_COLOR_MATERIAL);
 
-            OpenGL.OGL.glColorMaterial((uint)OpenGL.OGLConstants.GL_FRONT_AND_BACK, (uint)OpenGL.OGLConstants.GL_AMBIENT_AND_DIFFUSE);
+            OpenGL.OGL.glColorMaterial(OpenGL.OGLConstants.GL_FRONT_AND_BACK, OpenGL.OGLConstants.GL_AMBIENT_AND_DIFFUSE);
 
             float[] emission = { 0, 0, 0, 1.0f };
-            uint uiFFAC = (uint)OpenGL.OGLConstants.GL_FRONT_AND_BACK;
-            uint uiEmission = (uint)OpenGL.OGLConstants.GL_EMISSION;
-            OpenGL.OGL.glMaterialfv((uint)OpenGL.OGLConstants.GL_FRONT_AND_BACK, (uint)OpenGL.OGLConstants.GL_SPECULAR, new float[] { .2f, .2f, .2f, 1.0f });
-            OpenGL.OGL.glMaterialfv(uiFFAC, uiEmission, emission);
-            OpenGL.OGL.glMaterialf((uint)OpenGL.OGLConstants.GL_FRONT_AND_BACK, (uint)OpenGL.OGLConstants.GL_SHININESS, 10);   // размер блика
+            OpenGL.OGL.glMaterialfv(OpenGL.OGLConstants.GL_FRONT_AND_BACK, OpenGL.OGLConstants.GL_SPECULAR, new float[] { .2f, .2f, .2f, 1.0f });
+            OpenGL.OGL.glMaterialfv(OpenGL.OGLConstants.GL_FRONT_AND_BACK, OpenGL.OGLConstants.GL_EMISSION, emission);
+            OpenGL.OGL.glMaterialf(OpenGL.OGLConstants.GL_FRONT_AND_BACK, OpenGL.OGLConstants.GL_SHININESS, 10);   // размер блика
 
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_LIGHTING);                 // Enable lighting
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_LIGHT0);                   // Enable light #0
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_LIGHT1);                   // Enable light #1
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_NORMALIZE);                // Automatically normalize normals
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_LIGHTING);                 // Enable lighting
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_LIGHT0);                   // Enable light #0
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_LIGHT1);                   // Enable light #1
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_NORMALIZE);                // Automatically normalize normals
 
             //	Set the color to clear the background with.
             Color backColor = m_Ctrl.BackColor;
@@ -434,8 +432,8 @@ namespace Easy3DDesigner
               m_Ctrl.BackColor.B / 255.0f, 0);
 
             //	Enable transparency.
-            OpenGL.OGL.glEnable((uint)OpenGL.OGLConstants.GL_BLEND);
-            OpenGL.OGL.glBlendFunc((uint)OpenGL.OGLConstants.GL_SRC_ALPHA, (uint)OpenGL.OGLConstants.GL_ONE_MINUS_SRC_ALPHA);
+            OpenGL.OGL.glEnable(OpenGL.OGLConstants.GL_BLEND);
+            OpenGL.OGL.glBlendFunc(OpenGL.OGLConstants.GL_SRC_ALPHA, OpenGL.OGLConstants.GL_ONE_MINUS_SRC_ALPHA);
             
             OpenGL.OGL.glViewport(0, 0, m_Ctrl.Width, m_Ctrl.Height);				// Reset The Current Viewport
 
@@ -446,7 +444,7 @@ namespace Easy3DDesigner
             Rect R = m_Wpc.GetBoundRect();
             if (R.IsEmpty) R = new Rect(0, 0, 10, 10);
 
-            double dNear = System.Math.Max(0.1, m_ptCameraPos.fZ - 5 * Math.Max(R.Width, R.Height) - 10),
+            double dNear = Math.Max(0.1, m_ptCameraPos.fZ - 5 * Math.Max(R.Width, R.Height) - 10),
                    dFar  = m_ptCameraPos.fZ + 5 * Math.Max(R.Width, R.Height) + 10;
             OpenGL.OGL.gluPerspective(m_dFOV / 1000.0 * m_Ctrl.Height, (float)m_Ctrl.Width / (float)m_Ctrl.Height, dNear, dFar);
 
@@ -457,15 +455,15 @@ namespace Easy3DDesigner
             OpenGL.OGL.glRotatef(m_ptCameraRot.fZ, 0, 0, 1);
             OpenGL.OGL.glTranslatef(-m_ptRotCenter.fX, -m_ptRotCenter.fY, -m_ptRotCenter.fZ);
 
-            OpenGL.OGL.glLightModelfv((uint)OpenGL.OGLConstants.GL_LIGHT_MODEL_AMBIENT, new float[] { 0.3f, 0.3f, 0.3f, 1.0f });
-            OpenGL.OGL.glLightModelfv((uint)OpenGL.OGLConstants.GL_LIGHT_MODEL_LOCAL_VIEWER, new float[] { 1.0f });
-            OpenGL.OGL.glLightModelfv((uint)OpenGL.OGLConstants.GL_LIGHT_MODEL_TWO_SIDE, new float[] { 0.0f });
+            OpenGL.OGL.glLightModelfv(OpenGL.OGLConstants.GL_LIGHT_MODEL_AMBIENT, new float[] { 0.3f, 0.3f, 0.3f, 1.0f });
+            OpenGL.OGL.glLightModelfv(OpenGL.OGLConstants.GL_LIGHT_MODEL_LOCAL_VIEWER, new float[] { 1.0f });
+            OpenGL.OGL.glLightModelfv(OpenGL.OGLConstants.GL_LIGHT_MODEL_TWO_SIDE, new float[] { 0.0f });
 
-            OpenGL.OGL.glLightfv((uint)OpenGL.OGLConstants.GL_LIGHT0, (uint)OpenGL.OGLConstants.GL_DIFFUSE, new float[] { 0.3f, 0.3f, 0.3f, 1.0f });
-            OpenGL.OGL.glLightfv((uint)OpenGL.OGLConstants.GL_LIGHT0, (uint)OpenGL.OGLConstants.GL_POSITION, new float[] { 400, 0, 800, 1.0f });
+            OpenGL.OGL.glLightfv(OpenGL.OGLConstants.GL_LIGHT0, OpenGL.OGLConstants.GL_DIFFUSE, new float[] { 0.3f, 0.3f, 0.3f, 1.0f });
+            OpenGL.OGL.glLightfv(OpenGL.OGLConstants.GL_LIGHT0, OpenGL.OGLConstants.GL_POSITION, new float[] { 400, 0, 800, 1.0f });
 
-            OpenGL.OGL.glLightfv((uint)OpenGL.OGLConstants.GL_LIGHT1, (uint)OpenGL.OGLConstants.GL_DIFFUSE, new float[] { 0.3f, 0.3f, 0.3f, 1.0f });
-            OpenGL.OGL.glLightfv((uint)OpenGL.OGLConstants.GL_LIGHT1, (uint)OpenGL.OGLConstants.GL_POSITION, new float[] { -100, 100, 100, 0 });
+            OpenGL.OGL.glLightfv(OpenGL.OGLConstants.GL_LIGHT1, OpenGL.OGLConstants.GL_DIFFUSE, new float[] { 0.3f, 0.3f, 0.3f, 1.0f });
+            OpenGL.OGL.glLightfv(OpenGL.OGLConstants.GL_LIGHT1, OpenGL.OGLConstants.GL_POSITION, new float[] { -100, 100, 100, 0 });
         }
 
         private void DrawMatchingPoints()
@@ -553,13 +551,13 @@ namespace Easy3DDesigner
                     }
             }
 
-            OpenGL.OGL.glDisable((uint)OpenGL.OGLConstants.GL_LINE_SMOOTH);
+            OpenGL.OGL.glDisable(OpenGL.OGLConstants.GL_LINE_SMOOTH);
         }
 
         private void DrawSegment(C2DSegment Seg, double dZ, double dScale)
         {
             OpenGL.OGL.glPushMatrix();
-            OpenGL.OGL.glTranslatef((float)Seg.StartPt.fX, (float)Seg.StartPt.fY, (float)dZ);
+            OpenGL.OGL.glTranslatef(Seg.StartPt.fX, Seg.StartPt.fY, (float)dZ);
             C2DPoint P = Seg.EndPt - Seg.StartPt;
             OpenGL.OGL.glRotatef((float)((180.0 / Math.PI) * P.Angle - 90), 0, 0, 1);
             OpenGL.OGLH.glhCylinder(0, 0, 0, (float)dScale, (float)Seg.Length, 8);
@@ -633,7 +631,7 @@ namespace Easy3DDesigner
             CCustom2DContour TopCont = m_Wpc.m_TopProfile.GetContourByID(BSec.m_StartLink.m_TopPt.m_iContourInd);
             CCustom2DContour BotCont = m_Wpc.m_BotProfile.GetContourByID(BSec.m_StartLink.m_BotPt.m_iContourInd);
 
-            OpenGL.OGL.glColor4ub(System.Drawing.Color.Firebrick.R, System.Drawing.Color.Firebrick.G, System.Drawing.Color.Firebrick.B, 255);
+            OpenGL.OGL.glColor4ub(Color.Firebrick.R, Color.Firebrick.G, Color.Firebrick.B, 255);
             int iSecInd = BSec.m_StartLink.m_iTopApproxInd;
             do
             {
@@ -719,8 +717,8 @@ namespace Easy3DDesigner
         //	Respond to OpenGL drawing.
         private void OpenGLDraw(object sender, PaintEventArgs e)
         {
-            OpenGL.OGL.glClear((uint)(OpenGL.OGLConstants.GL_COLOR_BUFFER_BIT |
-              OpenGL.OGLConstants.GL_DEPTH_BUFFER_BIT));
+            OpenGL.OGL.glClear(OpenGL.OGLConstants.GL_COLOR_BUFFER_BIT |
+              OpenGL.OGLConstants.GL_DEPTH_BUFFER_BIT);
 
             OpenGL.OGL.glMatrixMode(OpenGL.OGLConstants.GL_MODELVIEW);
             OpenGL.OGL.glLoadIdentity();
@@ -752,7 +750,7 @@ namespace Easy3DDesigner
                 // Точки контура для вывода
                 OpenGL.OGL.glLineWidth(3);
                 OpenGL.OGL.glColor3f(0.4f, 0.1f, 0.8f);
-                OpenGL.OGL.glBegin((uint)OpenGL.OGLConstants.GL_LINE_STRIP);
+                OpenGL.OGL.glBegin(OpenGL.OGLConstants.GL_LINE_STRIP);
                 m_HoverSeg.DrawWireModel(true, true);
                 OpenGL.OGL.glEnd();
             }
@@ -811,19 +809,19 @@ namespace Easy3DDesigner
         {
             OpenGL.OGL.glLineWidth(1);
             OpenGL.OGL.glColor3f(1, 0, 0);
-            OpenGL.OGL.glBegin((uint)OpenGL.OGLConstants.GL_LINES);
+            OpenGL.OGL.glBegin(OpenGL.OGLConstants.GL_LINES);
             OpenGL.OGL.glVertex3f(0F, 0F, 0F);
             OpenGL.OGL.glVertex3f((float)(100.0 * m_dScale), 0F, 0F);
             OpenGL.OGL.glEnd();
 
             OpenGL.OGL.glColor3f(0, 1, 0);
-            OpenGL.OGL.glBegin((uint)OpenGL.OGLConstants.GL_LINES);
+            OpenGL.OGL.glBegin(OpenGL.OGLConstants.GL_LINES);
             OpenGL.OGL.glVertex3f(0F, 0F, 0F);
             OpenGL.OGL.glVertex3f(0, (float)(100.0 * m_dScale), 0F);
             OpenGL.OGL.glEnd();
 
             OpenGL.OGL.glColor3f(0, 0, 1);
-            OpenGL.OGL.glBegin((uint)OpenGL.OGLConstants.GL_LINES);
+            OpenGL.OGL.glBegin(OpenGL.OGLConstants.GL_LINES);
             OpenGL.OGL.glVertex3f(0F, 0F, 0F);
             OpenGL.OGL.glVertex3f(0, 0, (float)(100.0 * m_dScale));
             OpenGL.OGL.glEnd();

@@ -59,7 +59,7 @@ namespace Easy3DDesigner
             //kruh - uhlove uhlove
             if (m_iAngleSnap>0 && Seg is Geometry.C2DCircArcSegment)
             {
-                double delta=2*Math.PI/(m_iAngleSnap);
+                double delta=CConst.c2PI/m_iAngleSnap;
                 double phi;
                 for (int i=0; i<=m_iAngleSnap; i++)
                 {
@@ -98,11 +98,11 @@ namespace Easy3DDesigner
             if (V.IsZero()) return 0;
             double phi=V.Angle;
             if (m_iAngleSnap<=0) return phi;
-            while (phi<=-2*Math.PI)
-                phi+=2*Math.PI;
-            while (phi>=2*Math.PI)
-                phi-=2*Math.PI;
-            double delta=2*Math.PI/(m_iAngleSnap);
+            while (phi<=-CConst.c2PI)
+                phi+=CConst.c2PI;
+            while (phi>=CConst.c2PI)
+                phi-=CConst.c2PI;
+            double delta=CConst.c2PI/m_iAngleSnap;
             int i=(int)Math.Round(phi/delta);
             double AngS=i*delta;
             Geometry.C2DLineSegment Line=new Geometry.C2DLineSegment(0,0,Math.Cos(AngS), Math.Sin(AngS));

@@ -71,13 +71,13 @@ namespace Easy3DDesigner {
             NewTraceIn.m_ptBotEnd.Assign(Place.m_Link.m_BotPt.m_ptPos);
             NewTraceIn.m_eOri = Place.m_eDir;
             CCustom2DContour TopContour = Wpc.m_TopProfile.GetContourByID(Place.m_Link.m_TopPt.m_iContourInd);
-            C2DPoint ptTopCurTang, ptTopCurNorm;
-            TopContour.GetTangents(Place.m_Link.m_TopPt, out ptTopCurTang, out ptTopCurNorm);
+            C2DPoint ptTopLeftTan, ptTopRightTan;
+            TopContour.GetTangents(Place.m_Link.m_TopPt, out ptTopLeftTan, out ptTopRightTan);
             if (Place.m_eDir == ESectionOri.Direct) {
-                NewTraceIn.m_ptTangent = ptTopCurNorm;
+                NewTraceIn.m_ptTangent = ptTopRightTan;
             }
             else {
-                NewTraceIn.m_ptTangent = ptTopCurTang;
+                NewTraceIn.m_ptTangent = ptTopLeftTan;
             }
             C2DPoint ptTraceInDir = NewTraceIn.m_ptTangent.Duplicate();
             double dDevAng = TrackInDeviation;

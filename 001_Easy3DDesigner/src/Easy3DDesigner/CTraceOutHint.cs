@@ -127,11 +127,11 @@ namespace Easy3DDesigner {
         }
         //-------------------------------------------------------------------------------
         public override C2DPoint GetEditPtCoord(int iEditPt) {
-            if ((iEditPt & CBurnHint.ItemIDFlg) == 0) {
-                if ((iEditPt & CBurnHint.TopLayerFlg) != 0) {       // TopLayer
+            if ((iEditPt & ItemIDFlg) == 0) {
+                if ((iEditPt & TopLayerFlg) != 0) {       // TopLayer
                     return m_ptTopEnd;
                 }
-                if ((iEditPt & CBurnHint.BotLayerFlg) != 0) {        // BotLayer
+                if ((iEditPt & BotLayerFlg) != 0) {        // BotLayer
                     return m_ptBotEnd;
                 }
             }
@@ -139,14 +139,14 @@ namespace Easy3DDesigner {
         }
         //-------------------------------------------------------------------------------
         public override bool MoveEditPtTo(int iEditPt, C2DPoint ptNew) {
-            if ((iEditPt & CBurnHint.ItemIDFlg) == 0 && 
-                (iEditPt & CBurnHint.TopLayerFlg) != 0) {       // TopLayer
+            if ((iEditPt & ItemIDFlg) == 0 && 
+                (iEditPt & TopLayerFlg) != 0) {       // TopLayer
                 m_ptTopEnd = ptNew;
                 Invalidate();
                 return true;
             } 
-            if ((iEditPt & CBurnHint.ItemIDFlg) == 0 && 
-                (iEditPt & CBurnHint.BotLayerFlg) !=0  ) {        // BotLayer
+            if ((iEditPt & ItemIDFlg) == 0 && 
+                (iEditPt & BotLayerFlg) !=0  ) {        // BotLayer
                 m_ptBotEnd = ptNew;
                 Invalidate();
                 return true;
@@ -155,11 +155,11 @@ namespace Easy3DDesigner {
         }
         //-------------------------------------------------------------------------------
         public override void ApproximateHintPath() {
-            C2DLineSegment S3D_GorCut = new C2DLineSegment(m_ptTopStart.dX, 
+            C2DLineSegment TopLine = new C2DLineSegment(m_ptTopStart.dX, 
                                                            m_ptTopStart.dY,
                                                            m_ptTopEnd.dX - m_ptTopStart.dX,
                                                            m_ptTopEnd.dY - m_ptTopStart.dY);
-            C2DLineSegment S3D_VerCut = new C2DLineSegment(m_ptBotStart.dX, 
+            C2DLineSegment BotLine = new C2DLineSegment(m_ptBotStart.dX, 
                                                            m_ptBotStart.dY,
                                                            m_ptBotEnd.dX - m_ptBotStart.dX,
                                                            m_ptBotEnd.dY - m_ptBotStart.dY);
@@ -168,7 +168,7 @@ namespace Easy3DDesigner {
             m_BotApprox.Clear();
 
             // both lines have the same length (Z is straight)
-            CSegSeq.SyncSegmentApprox(S3D_GorCut, S3D_VerCut,
+            CSegSeq.SyncSegmentApprox(TopLine, BotLine,
                                       m_Wpc.m_dMaxDelta, m_TopApprox, m_BotApprox);
             m_bApproxFlag = true;
         }
@@ -223,8 +223,8 @@ namespace Easy3DDesigner {
             OGL.glPushMatrix();
             OGL.glColor4ub(clBot.R, clBot.G, clBot.B, clBot.A);
             OGL.glTranslatef(m_ptTopEnd.fX, m_ptTopEnd.fY, 0);
-            OGL.glRotatef((float)(57.29577951308232 * zAngle - 90), 0, 0, 1);
-            OGL.glRotatef((float)(57.29577951308232 * dRayAngV), -1, 0, 0);
+            OGL.glRotatef((float)(180.0 / Math.PI * zAngle - 90), 0, 0, 1);
+            OGL.glRotatef((float)(180.0 / Math.PI * dRayAngV), -1, 0, 0);
             OGLH.glhCylinder(0, (float)(-0.05 * dLineW * Thick), 0,
                              (float)(0.4 * dScaleBall * dScale), (float)(dRayLen + 0.1 * dLineW * Thick),
                              8);

@@ -15,8 +15,8 @@ namespace Easy3DDesigner
     public double                     m_dScale       = 1;
 
     // Mouse interaction
-    System.Drawing.Point m_ptBtnDown;
-    System.Drawing.Point m_ptWinDragEnd;
+    Point m_ptBtnDown;
+    Point m_ptWinDragEnd;
     C2DPoint           m_ptOrigViewCenter = new C2DPoint();
     MouseButtons       m_DownBtn          = MouseButtons.None;
 
@@ -107,7 +107,7 @@ namespace Easy3DDesigner
       ;
     }
 
-    private void OnOGLPan_MouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
+    private void OnOGLPan_MouseWheel(object sender, MouseEventArgs e)
     {
       if (e.Delta > 0)
         m_dScale *= 1.1f; 
@@ -137,7 +137,7 @@ namespace Easy3DDesigner
       m_ptViewCenter.dY = m_ptOrigViewCenter.dY - iMoveY * m_dScale;
     }
 
-    private void OnOGLPan_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+    private void OnOGLPan_MouseDown(object sender, MouseEventArgs e)
     {
       if (m_DownBtn == MouseButtons.None)
       {
@@ -165,7 +165,7 @@ namespace Easy3DDesigner
       }
     }
 
-    private void OnOGLPan_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+    private void OnOGLPan_MouseMove(object sender, MouseEventArgs e)
     {
       if (m_DownBtn != MouseButtons.None)
       {
@@ -187,7 +187,7 @@ namespace Easy3DDesigner
       }
     }
 
-    private void OnOGLPan_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+    private void OnOGLPan_MouseUp(object sender, MouseEventArgs e)
     {
       if (e.Button != m_DownBtn)
         return;
@@ -253,7 +253,7 @@ namespace Easy3DDesigner
       return;
     }
 
-    private void OnOGLPan_OpenGLDraw(object sender, System.Windows.Forms.PaintEventArgs e)
+    private void OnOGLPan_OpenGLDraw(object sender, PaintEventArgs e)
     {
       OGL.glClear(OGL.GL_COLOR_BUFFER_BIT | OGL.GL_DEPTH_BUFFER_BIT);
       OGL.glMatrixMode(OGL.GL_MODELVIEW);

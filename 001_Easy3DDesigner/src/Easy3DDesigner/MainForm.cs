@@ -98,8 +98,7 @@ namespace Easy3DDesigner
             foreach (EWorkMode eMode in new[] { EWorkMode.Pointer, EWorkMode.Move, EWorkMode.Rotate, EWorkMode.AddMatchPt, EWorkMode.DeleteMatchPt, EWorkMode.AddLink, EWorkMode.DeleteLink,
                                                  EWorkMode.AddBurnOffHint, EWorkMode.AddStartHint, EWorkMode.AddEndHint, EWorkMode.AddRunHint, EWorkMode.EditHint, EWorkMode.DeleteHint })
             {
-                EWorkMode eM = eMode;
-                Mode.DropDownItems.Add(new ToolStripMenuItem(eMode.ToString(), null, (s, e) => SetWorkMode(eM)) { Tag = eMode, Checked = eMode == EC.eMode });
+                Mode.DropDownItems.Add(new ToolStripMenuItem(eMode.ToString(), null, (s, e) => SetWorkMode(eMode)) { Tag = eMode, Checked = eMode == EC.eMode });
             }
             Menu.Items.Add(Mode);
             m_ModeMenu = Mode;

@@ -148,7 +148,7 @@ namespace Easy3DDesigner
             DialogResult    Result;
 
             ms_bInModalMode = true;
-            Win.Owner       = Owner;;
+            Win.Owner       = Owner;
             Result          = Win.ShowDialog();
             ms_bInModalMode = false;
             Win.Dispose();

@@ -133,13 +133,11 @@ namespace Easy3DDesigner
 
             foreach (double T in TS2m)
             {
-                double tt = (double)T;
-                SplitSequencyAt(tt);
+                SplitSequencyAt(T);
             }
             foreach (double T in TSm2)
             {
-                double tt = (double)T;
-                Seq2.SplitSequencyAt(tt);
+                Seq2.SplitSequencyAt(T);
             }            
             
             return m_Segs.Count == Seq2.m_Segs.Count;

@@ -75,7 +75,7 @@ namespace Easy3DDesigner
         }
 
         // vrati pozici segmentu ve kterem dochazi k preklopu
-        private int IsPlanarShellOverlapping(C2DContour TopUnwrap, C2DContour BotUnwrap)
+        private int GetPlanarShellOverlapSeg(C2DContour TopUnwrap, C2DContour BotUnwrap)
         {
             C2DPolygon S;
             List<C2DPolygon> Shell = new List<C2DPolygon>();
@@ -256,7 +256,7 @@ namespace Easy3DDesigner
                 return false;
 
             int iOverPos;
-            while ((iOverPos = IsPlanarShellOverlapping(TopUnwrap, BotUnwrap)) >= 0)
+            while ((iOverPos = GetPlanarShellOverlapSeg(TopUnwrap, BotUnwrap)) >= 0)
             {
                 int iSplitSeg = GetShellSplitSeg(TopUnwrap, BotUnwrap, iOverPos);
                 C2DContour Shell = SplitShell(TopUnwrap, BotUnwrap, iSplitSeg);
@@ -337,10 +337,9 @@ namespace Easy3DDesigner
 
             for (int i = -1; i < TopProfile.m_Holes.Count; i++)
             {
-                int iSinkAt;
                 CCustom2DContour Top = TopProfile.GetContourByID(i);
-                iSinkAt = Top.GetLinkContourID();
-                CCustom2DContour Bot = BotProfile.GetContourByID(iSinkAt);
+                int iLinked = Top.GetLinkContourID();
+                CCustom2DContour Bot = BotProfile.GetContourByID(iLinked);
                 if (Bot != null)
                 {
                     CSimpleUnwrapShell US = new CSimpleUnwrapShell();
