@@ -99,7 +99,7 @@ namespace IPCommNETSlave
             // ID byte, 4-byte length, payload, plus one byte: the free-space check also demands
             // that the byte after the record be zero, so every record is followed by an end
             // marker. Example: a 10-byte payload needs 16 free bytes and advances the head by 15.
-            UInt32 dwFullLen = (UInt32)(dwLen + 1 + 4 + 1);
+            UInt32 dwFullLen = dwLen + 1 + 4 + 1;
 
             if (dwFullLen > m_dwBufSize)
                 return ESMCResult.BufTooSmall;

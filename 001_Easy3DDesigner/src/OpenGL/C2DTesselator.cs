@@ -56,11 +56,10 @@ namespace OpenGL
             // hole are both 1 or both -1.
             iOrient = (int)P.m_Outline.Orientation;
 
-            IntPtr      TessObject;
             //tesselate the 2d profile using the gluTess..... functions
 
             //initialize a new tess object
-            TessObject = OGL.gluNewTess();
+            IntPtr      TessObject = OGL.gluNewTess();
             m_TessCallbackBegin = new OGL.TessCallbackBegin(OGLTessBegin);
             m_TessCallbackEnd = new OGL.TessCallbackEnd(OGLTessEnd);
             m_TessCallbackVertex = new OGL.TessCallbackVertex(OGLTessVertex);

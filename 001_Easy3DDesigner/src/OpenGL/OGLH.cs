@@ -20,7 +20,7 @@ namespace OpenGL
         public static void glhCircle(float fX, float fY, float fZ, float fR, int iSlices)
         {
             int i;
-            double dDelta = 2.0f * Math.PI / iSlices;
+            double dDelta = 2.0 * Math.PI / iSlices;
         
             OGL.glPushMatrix();
 
@@ -86,7 +86,7 @@ namespace OpenGL
         public static void glhRing(float fX, float fY, float fZ, float fRInner, float fROuter, int iSlices)
         {
             int i;
-            double dDelta = 2.0f * Math.PI / iSlices;
+            double dDelta = 2.0 * Math.PI / iSlices;
         
             OGL.glPushMatrix();
 
@@ -122,7 +122,7 @@ namespace OpenGL
         public static void glhSphere(float fX, float fY, float fZ, float fR, int iSlices, int iStacks)
 	    {
 		    int clat, clong;
-		    double dLongDelta = 2.0f * Math.PI / iSlices; 
+		    double dLongDelta = 2.0 * Math.PI / iSlices; 
 		    double dLatDelta = Math.PI / iStacks;
 
 		    OGL.glPushMatrix();
@@ -131,7 +131,7 @@ namespace OpenGL
 		    OGL.glScalef(fR, fR, fR);
 
 		    double sin_lat, sin_lat1, cos_lat, cos_lat1;
-		    double x, y, z, x1, y1, z1;
+		    double x, z, x1, z1;
 
 		    sin_lat1 = Math.Sin(dLatDelta);
 		    cos_lat1 = Math.Cos(dLatDelta);
@@ -172,13 +172,13 @@ namespace OpenGL
 					for(clong=1; clong<iSlices; clong++)
 					{
 						x = sin_lat*Math.Cos(clong*dLongDelta);
-						y = sin_lat*Math.Sin(clong*dLongDelta);
+						z = sin_lat*Math.Sin(clong*dLongDelta);
 						x1 = sin_lat1*Math.Cos(clong*dLongDelta);
 						z1 = sin_lat1*Math.Sin(clong*dLongDelta);
 						OGL.glNormal3f((float)x1, (float)cos_lat1, (float)z1);
 						OGL.glVertex3f((float)x1, (float)cos_lat1, (float)z1);
-						OGL.glNormal3f((float)x, (float)cos_lat, (float)y);
-						OGL.glVertex3f((float)x, (float)cos_lat, (float)y);
+						OGL.glNormal3f((float)x, (float)cos_lat, (float)z);
+						OGL.glVertex3f((float)x, (float)cos_lat, (float)z);
 					}
 					OGL.glNormal3f((float)sin_lat1, (float)cos_lat1, 0);
 					OGL.glVertex3f((float)sin_lat1, (float)cos_lat1, 0);
@@ -222,7 +222,7 @@ namespace OpenGL
         {
             int i;
             double x, y;
-            double dDelta = 2.0f*Math.PI / iSlices;
+            double dDelta = 2.0*Math.PI / iSlices;
 
             OGL.glPushMatrix();
 
@@ -275,7 +275,7 @@ namespace OpenGL
         {
             int i;
             double x, y;
-            double dDelta = 2.0f*Math.PI / iSlices;
+            double dDelta = 2.0*Math.PI / iSlices;
 
             OGL.glPushMatrix();
 

@@ -13,8 +13,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing;
 
-using OpenGL;
-
 namespace OpenGL
 {
     /// <summary>
@@ -41,7 +39,7 @@ namespace OpenGL
     /// <summary>
     /// An OpenGL enabled control class.
     /// </summary>
-    public class OpenGLControl : System.Windows.Forms.UserControl
+    public class OpenGLControl : UserControl
     {
 
         /// <summary>
@@ -65,8 +63,8 @@ namespace OpenGL
             // UserPaint routes all drawing through OnPaint. OptimizedDoubleBuffer is off so frames
             // go to the window DC rather than an off-screen bitmap; the pixel format's own back
             // buffer and SwapBuffers take its place.
-            this.SetStyle(System.Windows.Forms.ControlStyles.UserPaint, true);
-            this.SetStyle(System.Windows.Forms.ControlStyles.OptimizedDoubleBuffer, false);
+            this.SetStyle(ControlStyles.UserPaint, true);
+            this.SetStyle(ControlStyles.OptimizedDoubleBuffer, false);
         }
 
 
@@ -245,7 +243,7 @@ namespace OpenGL
         /// The size of the control does not represent the size of the drawing surface.
         /// The gl object must be queried for an updated drawing surface viewport size.
         /// </remarks>
-        protected override void OnSizeChanged(System.EventArgs e)
+        protected override void OnSizeChanged(EventArgs e)
         {
             //	Call the overrided method.
             base.OnSizeChanged(e);
@@ -270,11 +268,11 @@ namespace OpenGL
             Graphics graphics = e.Graphics;
 
             /* fill with the background colour */
-            SolidBrush redBrush = new SolidBrush(this.BackColor);
+            SolidBrush backBrush = new SolidBrush(this.BackColor);
             // Background painting is suppressed, so this fill over the whole control is what
-            // covers stale window content; redBrush simply carries BackColor.
-            graphics.FillRectangle(redBrush, 0, 0, this.Width, this.Height);
-            redBrush.Dispose();
+            // covers stale window content.
+            graphics.FillRectangle(backBrush, 0, 0, this.Width, this.Height);
+            backBrush.Dispose();
         }
 
         /// <summary>
@@ -343,7 +341,7 @@ namespace OpenGL
         /// Calls the OpenGLFailureDraw delegate.
         /// </summary>
         /// <param name="e">Event arguments.</param>
-        protected virtual void CallOpenGLFailureDraw(System.Windows.Forms.PaintEventArgs e)
+        protected virtual void CallOpenGLFailureDraw(PaintEventArgs e)
         {
             // No context is made current here, because this path runs only when none exists;
             // without a handler the default background fill is used.
@@ -358,7 +356,7 @@ namespace OpenGL
         /// Calls the OpenGLDraw delegate.
         /// </summary>
         /// <param name="e">Event arguments.</param>
-        protected virtual void CallOpenGLDrawHandler(System.Windows.Forms.PaintEventArgs e)
+        protected virtual void CallOpenGLDrawHandler(PaintEventArgs e)
         {
             // With no draw handler nothing is drawn, yet OnPaint still swaps buffers.
             PaintEventHandler eventHandler = this.OnOpenGLDraw;

@@ -6,9 +6,9 @@ namespace OpenGL
 {
     public class OpenGLSurfaces
     {
-        public System.Collections.Generic.List<System.Collections.Generic.List<OpenGLVertex>> m_Surfaces;
+        public List<List<OpenGLVertex>> m_Surfaces;
 
-        public System.Collections.Generic.List<OpenGLVertex> this[int iInd]
+        public List<OpenGLVertex> this[int iInd]
         {
             get { return m_Surfaces[iInd]; }
         }
@@ -20,24 +20,24 @@ namespace OpenGL
 
         public OpenGLSurfaces()
         {
-            m_Surfaces = new System.Collections.Generic.List<System.Collections.Generic.List<OpenGLVertex>>();
+            m_Surfaces = new List<List<OpenGLVertex>>();
         }
 
-        public System.Collections.Generic.List<OpenGLVertex> AddSurface()
+        public List<OpenGLVertex> AddSurface()
         {
-            System.Collections.Generic.List<OpenGLVertex> Surface = new System.Collections.Generic.List<OpenGLVertex>();
+            List<OpenGLVertex> Surface = new List<OpenGLVertex>();
             m_Surfaces.Add(Surface);
             return Surface;
         }
 
-        public void DrawSurface(System.Collections.Generic.List<OpenGLVertex> Surface)
+        public void DrawSurface(List<OpenGLVertex> Surface)
         {
             if (Surface == null)
                 return;
             if (Surface.Count <= 0)
                 return;
 
-            uint iType = 0xfffffffe;
+            uint iType = OpenGLVertex.GL_NONE;
             bool bBeginDo = false;
             bool bSetNewNormal = true;
             float fRColor = -1.0f;
@@ -51,15 +51,14 @@ namespace OpenGL
             {
                 switch (Vertex.m_iType)
                 {
-                    case 0xfffffffe:
+                    case OpenGLVertex.GL_NONE:
                         // finish segment: the primitive ends as at the end of the surface
-                        goto case 0xffffffff;
-                    case 0xffffffff:
+                    case OpenGLVertex.GL_END:
                         // end surface
                         if (bBeginDo == true)
                             OGL.glEnd();
                         bBeginDo = false;
-                        iType = 0xfffffffe;
+                        iType = OpenGLVertex.GL_NONE;
                         break;
                     default:
                         if (iType != Vertex.m_iType)
@@ -101,7 +100,7 @@ namespace OpenGL
         {
             if (m_Surfaces.Count <= 0)
                 return;
-            foreach(System.Collections.Generic.List<OpenGLVertex> Surface in m_Surfaces)
+            foreach(List<OpenGLVertex> Surface in m_Surfaces)
             {
                 DrawSurface(Surface);
             }
@@ -109,7 +108,7 @@ namespace OpenGL
 
         public void SetColor(float fR, float fG, float fB, float fAlpha)
         {
-            foreach (System.Collections.Generic.List<OpenGLVertex> Sur in m_Surfaces)
+            foreach (List<OpenGLVertex> Sur in m_Surfaces)
             {
                 foreach (OpenGLVertex Vertex in Sur)
                 {
@@ -120,7 +119,7 @@ namespace OpenGL
 
         public void SetNormal(double dNX, double dNY, double dNZ)
         {
-            foreach (System.Collections.Generic.List<OpenGLVertex> Sur in m_Surfaces)
+            foreach (List<OpenGLVertex> Sur in m_Surfaces)
             {
                 foreach (OpenGLVertex Vertex in Sur)
                 {
