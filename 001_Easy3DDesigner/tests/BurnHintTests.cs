@@ -3,7 +3,7 @@ using Easy3DDesigner;
 using GalnoNix;
 using Geometry;
 
-// Issue C: burn hints, burn order and G-code.
+// Burn hints, burn order and G-code.
 public class BurnHintTests
 {
     /// <summary>A contour stream of one square outline a..b, drawn counterclockwise from (a,a).</summary>

@@ -3,7 +3,7 @@ using Easy3DDesigner;
 using GalnoNix;
 using IPCommNETSlave;
 
-// Issue C: the channel to the host CNC program, with the host's end made here.
+// The channel to the host CNC program, with the host's end made here.
 public class HostChannelTests
 {
     const byte ACTIVATE = 16, PROFILE = 64, UNWRAP = 65, RAYS = 66;

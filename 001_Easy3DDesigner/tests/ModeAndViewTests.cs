@@ -4,7 +4,7 @@ using Geometry;
 using OpenGL;
 using static System.Windows.Forms.MouseButtons;
 
-// Issue C: match points, links, move and rotate, and the views, driven by the views' mouse and keys.
+// Match points, links, move and rotate, and the views, driven by the views' mouse and keys.
 public class ModeAndViewTests
 {
     /// <summary>Runs a test on a main window holding both test profiles (bDesign: the linked T.Design).</summary>
@@ -305,7 +305,7 @@ public class ModeAndViewTests
         Assert.True(Math.Max(B("Width") / dW, B("Height") / dH) > 1.8);   // and fills the view
     }, true);
 
-    // Rules the jobs rest on.
+    // Rules the designer rests on.
 
     [Fact]
     public void CanLinkOnePoint_NeedsAVisiblePointOnAFreeContourOfTheSameKindInTheOtherLayer() => With((F, W) =>

@@ -3,7 +3,7 @@ using Easy3DDesigner;
 using GalnoNix;
 using Geometry;
 
-// Issue A: rules the jobs rest on.
+// Rules the designer rests on.
 public class RuleTests
 {
     static void AssertXyz(double dX, double dY, double dZ, C3DPoint P)

@@ -2,7 +2,7 @@ using System.Reflection;
 using Easy3DDesigner;
 using OpenGL;
 
-// Issue A: the designer starts.
+// The designer starts.
 public class StartTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using Easy3DDesigner;
 using GalnoNix;
 using Geometry;
 
-// Issue B: files, import, thickness and precision.
+// Files, import, thickness and precision.
 public class WorkpieceFileTests
 {
     static readonly string[] ImportDlg = { "ImportProfileDlg" };   // the dialogs seen
