@@ -30,7 +30,7 @@ static class HostCNC
 
     static int Main(string[] args)
     {
-        string exe = Path.GetFullPath(args.Length > 0 ? args[0] : "001_Easy3DDesigner/bin/Debug/net48/Easy3DDesigner.exe");
+        string exe = Path.GetFullPath(args.Length > 0 ? args[0] : "Easy3DDesigner/bin/Debug/net48/Easy3DDesigner.exe");
         Console.WriteLine("commands: profile <file> | activate | quit");
         s_OutFile = MemoryMappedFile.CreateNew(NameBase + "_MS.dat", Size);
         s_InFile = MemoryMappedFile.CreateNew(NameBase + "_SM.dat", Size);
