@@ -96,7 +96,6 @@ namespace Easy3DDesigner
     private void BurnOrderGridView_MouseUp(object sender, MouseEventArgs e)
     {
       m_MouseDownInfo = null;
-      return;
     }
 
     private void BurnOrderGridCtrl_DragOver(object sender, DragEventArgs e)

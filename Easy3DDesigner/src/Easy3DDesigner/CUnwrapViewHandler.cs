@@ -104,7 +104,6 @@ namespace Easy3DDesigner
 
     private void OnOGLPan_Resize(object sender, EventArgs e)
     {
-      ;
     }
 
     private void OnOGLPan_MouseWheel(object sender, MouseEventArgs e)
@@ -216,12 +215,10 @@ namespace Easy3DDesigner
 
     private void OnOGLPan_OpenGLContextCreated(object sender, EventArgs e)
     {
-      ;
     }
 
     private void OnOGLPan_OpenGLContextReleased(object sender, EventArgs e)
     {
-      ;
     }
 
     private void OnOGLPan_InitializeOpenGL(object sender, EventArgs e)
@@ -249,8 +246,6 @@ namespace Easy3DDesigner
                   m_ptViewCenter.dY + 0.5 * m_dScale * m_Ctrl.Height, 
                   m_ptViewCenter.dY - 0.5 * m_dScale * m_Ctrl.Height, 
                   -100, 100);
-
-      return;
     }
 
     private void OnOGLPan_OpenGLDraw(object sender, PaintEventArgs e)
@@ -288,8 +283,6 @@ namespace Easy3DDesigner
       OGL.glVertex3f(0, (float)(0), 0);
       OGL.glVertex3f(0, (float)(100 * m_dScale), 0);
       OGL.glEnd();
-
-      return;
     }
   }
 }
