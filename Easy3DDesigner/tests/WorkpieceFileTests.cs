@@ -120,6 +120,30 @@ public class WorkpieceFileTests
     }
 
     [Fact]
+    public void SaveThenLoad_BottomLayerStillEmpty_TopProfileComesBack()
+    {
+        string sFile = Path.GetTempFileName();
+        MainForm F = T.Start(), G = null;
+        try
+        {
+            T.Import(F, T.ContourFile(1), T.Layer(1));
+            Assert.Equal(EWRRResult.OK, F.m_Wpc.Save(sFile));
+
+            G = T.Start();
+            Assert.Equal(EWRRResult.OK, G.m_Wpc.Load(sFile));
+            G.Rebuild();
+            Assert.Equal(2, G.m_Wpc.m_TopProfile.m_Holes.Count);
+            Assert.Equal(T.Describe(F.m_Wpc), T.Describe(G.m_Wpc));
+        }
+        finally
+        {
+            T.Quit(F);
+            T.Quit(G);
+            File.Delete(sFile);
+        }
+    }
+
+    [Fact]
     public void Load_RejectsBadHeaderAndCutOffFile_WorkpieceStaysUsable()
     {
         string sGood = Path.GetTempFileName(), sBad = Path.GetTempFileName();

@@ -108,7 +108,8 @@ namespace Geometry
             {
                 t_Conn.Save(W);
             }
-            m_Outline.Save(W);
+            if( !m_Outline.IsEmpty() )
+                m_Outline.Save(W);
 
             {
                 C2DSegment  t_EndSeg    = new C2DEmptySegment();
