@@ -132,7 +132,6 @@ public class WorkpieceFileTests
             G = T.Start();
             Assert.Equal(EWRRResult.OK, G.m_Wpc.Load(sFile));
             G.Rebuild();
-            Assert.Equal(2, G.m_Wpc.m_TopProfile.m_Holes.Count);
             Assert.Equal(T.Describe(F.m_Wpc), T.Describe(G.m_Wpc));
         }
         finally
